@@ -1,0 +1,93 @@
+using Microsoft.Xna.Framework;
+
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Content;
+
+using HockeyAction.Models.Arenas;
+
+
+namespace HockeyAction.Models.HockeyPlayers
+{
+    /// <summary>
+    /// Stays on the centre line x = 0 on both sides, and only its Z target follows the puck's zone.
+    /// </summary>
+    public class Center : HockeyPlayer
+    {
+        #region Constructor
+        //--------------------------------------------------------
+        //
+        // constructor
+        //
+        //--------------------------------------------------------
+        public Center(ContentManager content, short puckHolderId)
+            : base(puckHolderId)
+
+        {
+            CreateHockeyPlayer(content);
+            // Set after CreateHockeyPlayer so these role values are in place once the player is
+            // built.
+            defensiveZonePuckOffset = 50;
+            middleZoneTargetZ = 50;
+        }
+        #endregion
+
+        #region GetMovementAreaBox
+        // This method gets the movement area for a section of the ice
+        // The shorthanded bit will be for ice where all lines are on attack
+        // each half of the ice has areas of movement and players stay in their movement area
+        // determines the targetMovement towards a specific point in the area, this combined with
+        // home area foward = up or backward = down will gives the direction they will move to the target
+        //
+        //  we give let the game break up the box into 4 sections, creating a value for opposite home
+        // gives a total of 8 areas, we will still need to restrict where players go since they are in 4 lines
+        // 4 back on defence
+        // 2 middle zone
+        // 2 attacking
+        // this leaves 2 areas un-occupied
+        public override BoundingBox GetMovementAreaBox(bool playOnHomeSide, HockeyArena hockeyArena, float puckPositionZ)
+        {
+            Vector3 pt = Vector3.Zero;
+            if (playOnHomeSide) // center on away team center position, 
+            {
+                // this player should stay in the position x = 0 as he is in middle of ice
+                pt.X = 0;
+
+
+                // Zone checks run defensive first, then offensive, and anything left over counts
+                // as the neutral zone.
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))
+                    pt.Z = 500;
+                else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ))
+                    pt.Z = -500;
+                else    // in neutral zone
+                    pt.Z = 50;
+            }
+            else if (!playOnHomeSide)
+            {
+                // this player should stay in the position x = 0 as he is in middle of ice
+                pt.X = 0;
+
+
+                // This always passes true, while the offensive check passes playOnHomeSide. Away Z
+                // targets mirror the home ones: 500 and -500 swap, and 50 becomes -50.
+                if (hockeyArena.InDefensiveZone(true, puckPositionZ))// remember !playOnHomeSide
+                    pt.Z = -500;
+                else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ)) // remember !playOnHomeSide
+                    pt.Z = 500;
+                else    // in neutral zone
+                    pt.Z = -50;
+            }
+
+            // make the box of certain length and width and height for this player
+            Vector3 min = new Vector3(pt.X - 100, 0, pt.Z - 50);
+            // The box is 200 wide, 20 high and 100 deep around pt. Example: pt = (0, 0, -500)
+            // gives min (-100, 0, -550) and max (100, 20, -450).
+            Vector3 max = new Vector3(pt.X + 100, 20, pt.Z + 50);// players are 18 tall
+            BoundingBox box = new BoundingBox(min, max);
+
+            return box;
+        }
+        #endregion
+    }
+}
