@@ -31,6 +31,13 @@ namespace HockeyAction
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples when multisampling is preferred, which most drivers
+            // refuse; 4 is widely supported.
+            graphics.PreparingDeviceSettings += delegate(object sender, PreparingDeviceSettingsEventArgs e)
+            {
+                e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount =
+                    Math.Min(e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount, 4);
+            };
 
             Window.Title = "Hockey Action";
 

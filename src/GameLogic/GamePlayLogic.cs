@@ -13,7 +13,6 @@ using HockeyAction.GameLogicManagers;
 using HockeyAction.PlayerProfiles;
 using HockeyAction.Models.Arenas;
 using HockeyAction.Models.HockeyPucks;
-using HockeyAction.Models.HockeyTeams;
 using HockeyAction.Screens.GameScreens;
 using HockeyAction.HockeyTeamManagement;
 using HockeyAction.Models.HockeyPlayers;

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using HockeyAction.Cameras;
-using HockeyAction.Models.Hockey;
 using HockeyAction.PlayerProfiles;
 using HockeyAction.Screens.GameScreens;
 using HockeyAction.ScreenManagement;
@@ -18,7 +17,6 @@ using HockeyAction.Models.Arenas;
 using HockeyAction.Networking;
 using HockeyAction.Models.HockeyPlayers;
 using HockeyAction.GameLogicManagers;
-using HockeyAction.Models.Buildings;
 #endregion
 
 namespace HockeyAction.GameLogic

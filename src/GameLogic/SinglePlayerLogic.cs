@@ -11,10 +11,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using HockeyAction.SkinnedModelLibrary;
 using HockeyAction.ScreenManagement;
 using HockeyAction.PlayerProfiles;
-using HockeyAction.OpponentLogic;
 using HockeyAction.Calculators;
 
 namespace HockeyAction.GameLogic

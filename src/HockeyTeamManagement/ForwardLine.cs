@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using HockeyAction.HockeyPlayerManagement;
 using HockeyAction.Screens.MenuScreens;
 
 namespace HockeyAction.HockeyTeamManagement

@@ -11,7 +11,6 @@ using Primitives3D;
 using Microsoft.Xna.Framework.Media;
 
 using HockeyAction.HockeyTeamManagement;
-using HockeyAction.MyInputManagement;
 using HockeyAction.Calculators;
 using HockeyAction.Models.Arenas;
 using HockeyAction.Models.HockeyPlayers;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using HockeyAction.PlayerProfiles;
 using HockeyAction.Models.Arenas;
-using HockeyAction.Models.GeneralModels;
 using Microsoft.Xna.Framework.Content;
 using HockeyAction.Models.HockeyPlayers;
 

@@ -11,7 +11,6 @@ using HockeyAction.ScreenManagement;
 using HockeyAction.Networking;
 using HockeyAction.GameLogic;
 using HockeyAction.GameLogicManagers;
-using HockeyAction.Helpers;
 using HockeyAction.Screens.MenuScreens;
 
 namespace HockeyAction.Screens.GameScreens

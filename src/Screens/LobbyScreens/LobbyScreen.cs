@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using HockeyAction.Networking;
 using HockeyAction.ScreenManagement;
-using HockeyAction.ControllerClasses;
 using HockeyAction.Screens.NetworkScreens;
 #endregion
 

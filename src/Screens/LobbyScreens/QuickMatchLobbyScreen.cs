@@ -12,6 +12,7 @@ using HockeyAction.ScreenManagement;
 using HockeyAction.Networking;
 using HockeyAction.Screens.NetworkScreens;
 using HockeyAction.Screens.GameScreens;
+using HockeyAction.Screens.MenuScreens;
 using HockeyAction.HockeyTeamManagement;
 
 

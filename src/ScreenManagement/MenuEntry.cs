@@ -1,0 +1,59 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace HockeyAction.ScreenManagement
+{
+    /// <summary>
+    /// One line of a MenuScreen. It raises Selected when the player picks it; the menu draws it
+    /// inside its own open SpriteBatch.
+    /// </summary>
+    public class MenuEntry
+    {
+        /// <summary>
+        /// Rows are at most this tall, so ten rows starting at y = 200 end above the footer.
+        /// </summary>
+        const int MAX_HEIGHT = 40;
+
+        public string Text { get; set; }
+
+        public Vector2 Position { get; set; }
+
+        public event EventHandler<PlayerIndexEventArgs> Selected;
+
+        public MenuEntry(string text)
+        {
+            Text = text;
+        }
+
+        protected internal virtual void OnSelectEntry(PlayerIndex playerIndex)
+        {
+            if (Selected != null)
+                Selected(this, new PlayerIndexEventArgs(playerIndex));
+        }
+
+        public virtual void Update(MenuScreen screen, bool isSelected, GameTime gameTime)
+        {
+        }
+
+        /// <summary>
+        /// Draws the entry; the highlight comes from isSelected alone and every colour fades with
+        /// the screen's transition.
+        /// </summary>
+        public virtual void Draw(MenuScreen screen, bool isSelected, GameTime gameTime)
+        {
+            SpriteBatch spriteBatch = screen.ScreenManager.spriteBatch;
+            SpriteFont font = screen.ScreenManager.font28Regular;
+
+            Color color = isSelected ? Color.Yellow : Color.White;
+
+            spriteBatch.DrawString(font, Text, Position + new Vector2(1, 1), Color.DarkGray * screen.TransitionAlpha);
+            spriteBatch.DrawString(font, Text, Position, color * screen.TransitionAlpha);
+        }
+
+        public virtual int GetHeight(MenuScreen screen)
+        {
+            return Math.Min(MAX_HEIGHT, screen.ScreenManager.font28Regular.LineSpacing);
+        }
+    }
+}
