@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using HockeyAction.ScreenManagement;
+using HockeyAction.Screens.MenuScreens;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -52,6 +53,24 @@ namespace HockeyAction.Tests
                 Frames(1);
             }
             Assert.Fail("condition not reached; screens: " + string.Join(", ", ScreenManager.GetScreens().Select(s => s.GetType().Name)));
+        }
+
+        /// <summary>Runs the splash through to the main menu and waits until it takes input.</summary>
+        public MainMenuScreen ToMainMenu()
+        {
+            RunUntil(() => Top<MainMenuScreen>() != null && Top<MainMenuScreen>().ScreenState == ScreenState.Active, 1500);
+            return Top<MainMenuScreen>();
+        }
+
+        /// <summary>Moves the selection of the top menu to the entry with this text and picks it.</summary>
+        public void Choose(string text)
+        {
+            MenuScreen menu = ScreenManager.GetScreens().OfType<MenuScreen>().Last();
+            int index = menu.menuEntries.FindIndex(entry => entry.Text == text);
+            Assert.True(index >= 0, "no entry " + text);
+            while (menu.selectedEntry != index)
+                Press(Keys.Down);
+            Press(Keys.Enter);
         }
 
         public void Press(Keys key)
