@@ -125,6 +125,8 @@ namespace HockeyAction.DataStorage
             catch (Exception e)
             {
                 string error = e.Message;
+                // Nothing was saved, so the success box below is not shown (finally still runs).
+                return;
             }
             finally
             {
@@ -154,8 +156,7 @@ namespace HockeyAction.DataStorage
             }
 
 
-            // This message box is reached even when a write above threw, because the exception is
-            // caught and handling falls through to this point.
+            // This message box is reached only when every write above succeeded.
             MessageBoxScreen successfulSaveMessageBox = new MessageBoxScreen(Resources.SaveWasSuccessfull, false);
             screenManager.AddScreen(successfulSaveMessageBox, null);
         }
