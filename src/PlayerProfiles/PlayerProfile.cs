@@ -785,7 +785,7 @@ namespace HockeyAction.PlayerProfiles
                             }
                             else
                             {
-                                isTackling = CheckIfPuckCollidesWithUpperbody(goalie, hockeyPuck);
+                                isTackling |= CheckIfPuckCollidesWithUpperbody(goalie, hockeyPuck);
                             }
                         }
                     }
@@ -794,7 +794,7 @@ namespace HockeyAction.PlayerProfiles
                         // The delay runs down only while the puck is held or the player is still
                         // on cooldown, and a deflection is still tested.
                         goalie.getPuckDelayCounter -= gameTime.ElapsedGameTime.Milliseconds;
-                        isTackling = CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
+                        isTackling |= CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
                     }
                 }
                 else
@@ -809,13 +809,13 @@ namespace HockeyAction.PlayerProfiles
                         }
                         else
                         {
-                            isTackling = CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
+                            isTackling |= CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
                         }
                     }
                     else
                     {
                         this.hockeyPlayers[i].getPuckDelayCounter -= gameTime.ElapsedGameTime.Milliseconds;
-                        isTackling = CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
+                        isTackling |= CheckIfPuckCollidesWithUpperbody(this.hockeyPlayers[i], hockeyPuck);
                     }
                 }
             }

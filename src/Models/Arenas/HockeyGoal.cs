@@ -88,7 +88,7 @@ namespace HockeyAction.Models.Arenas
                 // Create the bounding box for when a shot is on the goal
                 min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f); ;
 
-                max = new Vector3(position.X + (100.0f * SCALE), position.Y + (2.432f * SCALE), position.Z + 100.0f);
+                max = new Vector3(position.X + 100.0f, position.Y + (2.432f * SCALE), position.Z + 100.0f);
 
                 shotOnGoalBox = new BoundingBox(min, max);
             }
@@ -119,7 +119,7 @@ namespace HockeyAction.Models.Arenas
                 // Create the bounding box for when a shot is on the goal
                 min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f); ;
 
-                max = new Vector3(position.X + (100.0f * SCALE), position.Y + (2.432f * SCALE), position.Z + 100.0f);
+                max = new Vector3(position.X + 100.0f, position.Y + (2.432f * SCALE), position.Z + 100.0f);
 
                 shotOnGoalBox = new BoundingBox(min, max);
             }

@@ -69,9 +69,8 @@ namespace HockeyAction.Models.HockeyPlayers
                 pt.X = 0;
 
 
-                // This always passes true, while the offensive check passes playOnHomeSide. Away Z
-                // targets mirror the home ones: 500 and -500 swap, and 50 becomes -50.
-                if (hockeyArena.InDefensiveZone(true, puckPositionZ))// remember !playOnHomeSide
+                // Away Z targets mirror the home ones: 500 and -500 swap, and 50 becomes -50.
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))// remember !playOnHomeSide
                     pt.Z = -500;
                 else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ)) // remember !playOnHomeSide
                     pt.Z = 500;

@@ -51,7 +51,7 @@ namespace HockeyAction.Models.HockeyPlayers
             {
                 movementVector.X = 100;
 
-                if (hockeyArena.InDefensiveZone(true, puckPositionZ))
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))
                     movementVector.Z = -500;
                 else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ))
                     movementVector.Z = 220;

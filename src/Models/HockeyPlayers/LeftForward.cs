@@ -65,7 +65,7 @@ namespace HockeyAction.Models.HockeyPlayers
                 // side.
                 normalPoint.X = 200;
 
-                if (hockeyArena.InDefensiveZone(true, puckPositionZ))
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))
                     normalPoint.Z = -230;
                 else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ))
                     normalPoint.Z = 600;

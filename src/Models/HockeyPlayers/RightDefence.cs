@@ -68,10 +68,9 @@ namespace HockeyAction.Models.HockeyPlayers
                 // same as above but different side of the ice / but opisition direction of traval
                 pt.X = -100;
 
-                // This always passes true, unlike the offensive check below, which passes
-                // playOnHomeSide. Away-side Z values are the home values with the sign flipped,
-                // e.g. 500 becomes -500.
-                if (hockeyArena.InDefensiveZone(true, puckPositionZ)) // remember !playOnHomeSide
+                // Away-side Z values are the home values with the sign flipped, e.g. 500 becomes
+                // -500.
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ)) // remember !playOnHomeSide
                     pt.Z = -500;
                 else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ)) // remember !playOnHomeSide
                     pt.Z = 220;

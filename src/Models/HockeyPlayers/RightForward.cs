@@ -51,7 +51,7 @@ namespace HockeyAction.Models.HockeyPlayers
             {
                 movementVector.X = -200;
 
-                if (hockeyArena.InDefensiveZone(true, puckPositionZ))
+                if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))
                     movementVector.Z = -230;
                 else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ))
                     movementVector.Z = 600;

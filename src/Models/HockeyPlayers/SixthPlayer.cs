@@ -43,7 +43,7 @@ namespace HockeyAction.Models.HockeyPlayers
 			else if (!playOnHomeSide)
 			{
 				centerMovementArea.X = 0;
-				if (hockeyArena.InDefensiveZone(!playOnHomeSide, puckPositionZ))
+				if (hockeyArena.InDefensiveZone(playOnHomeSide, puckPositionZ))
 					centerMovementArea.Z = -500;
 				else if (hockeyArena.InOffensiveZone(playOnHomeSide, puckPositionZ))
 					centerMovementArea.Z = 220;

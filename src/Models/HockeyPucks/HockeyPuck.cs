@@ -355,10 +355,10 @@ namespace HockeyAction.Models.HockeyPucks
             if (reversPuckHolders[0] != null && reversPuckHolders[0].isHomeTeam != isHomeTeam)
                 reversPuckHolders[0] = null;
 
-            if (reversPuckHolders[0] != null && reversPuckHolders[1].isHomeTeam != isHomeTeam)
+            if (reversPuckHolders[1] != null && reversPuckHolders[1].isHomeTeam != isHomeTeam)
                 reversPuckHolders[1] = null;
 
-            if (reversPuckHolders[0] != null && reversPuckHolders[2].isHomeTeam != isHomeTeam)
+            if (reversPuckHolders[2] != null && reversPuckHolders[2].isHomeTeam != isHomeTeam)
                 reversPuckHolders[2] = null;
 
 

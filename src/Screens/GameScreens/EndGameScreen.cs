@@ -128,7 +128,7 @@ namespace HockeyAction.Screens.GameScreens
                 hasFoundInput = true;
             }
 
-            hasFoundInput = gameStatistics.HandleInput(playerIndex);
+            hasFoundInput |= gameStatistics.HandleInput(playerIndex);
 
             return hasFoundInput;
         }

@@ -140,7 +140,7 @@ namespace HockeyAction.Screens.GameScreens
                 hasFoundInput = true;
             }
 
-            hasFoundInput = gameStatistics.HandleInput(playerIndex);
+            hasFoundInput |= gameStatistics.HandleInput(playerIndex);
 
             return hasFoundInput;
         }

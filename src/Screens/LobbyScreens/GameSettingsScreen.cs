@@ -112,8 +112,9 @@ namespace HockeyAction.Screens.LobbyScreens
             if (periodLength > 20)
                 periodLength = 1;
 
-            // This is integer division: 20 minutes stores 1, 10 stores 2, and 7 stores 2.
-            Program.periodLengthMultiplier = 20 / periodLength;
+            // The clock runs this many times faster than real time, so a period lasts the
+            // minutes shown: 20 minutes stores 1, 10 stores 2, and 7 stores about 2.86.
+            Program.periodLengthMultiplier = 20f / periodLength;
         }
 
         void OffsideOnOffMenuEntrySelected(object sender, PlayerIndexEventArgs e)
