@@ -14,11 +14,11 @@ namespace HockeyAction
         public const string CreateSession = "CREATE SESSION";
         public const string Credits = "CREDITS";
         public const string EditTeams = "EDIT TEAMS";
-        public const string EndSession = "Are you sure you want to end this session?";
+        public const string EndSession = "END SESSION";
         public const string Exit = "EXIT";
         public const string FindSessions = "FIND SESSIONS";
         public const string GamePadControl = "GAMEPAD CONTROL";
-        public const string LeaveSession = "Are you sure you want to leave this session?";
+        public const string LeaveSession = "LEAVE SESSION";
         public const string LiveUnranked = "LIVE UNRANKED";
         public const string Loading = "LOADING";
         public const string NetworkBusy = "NETWORKING...";

@@ -138,7 +138,7 @@ namespace HockeyAction.Networking
 
             string message = self.networkSession.IsHost ? Resources.EndSession : Resources.LeaveSession;
 
-            MessageBoxScreen confirmMessageBox = new MessageBoxScreen(message);
+            MessageBoxScreen confirmMessageBox = new MessageBoxScreen(message + "?");
             confirmMessageBox.Accepted += delegate { self.LeaveToMainMenu(); };
 
             screenManager.AddScreen(confirmMessageBox, playerIndex);

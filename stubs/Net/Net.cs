@@ -1,129 +1,189 @@
 // Stand-in for XNA 4.0's Microsoft.Xna.Framework.Net, which MonoGame lacks.
-// (Declarations only for now; sessions are filled in by their own issues.)
+// This file holds the small public types: enums, event arguments, the join exception and the
+// collections. Sessions are in NetworkSession.cs (Local sessions run in this process) and
+// NetworkSession.SystemLink.cs (SystemLink sessions run over TCP, see SystemLinkTransport.cs);
+// Xbox LIVE session types are refused with an explanatory exception.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
+using System.Net;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
 {
-    public enum NetworkSessionType { Local, SystemLink, PlayerMatch, Ranked }
-    public enum NetworkSessionState { Lobby, Playing, Ended }
-    [Flags] public enum SendDataOptions { None = 0, Reliable = 1, InOrder = 2, ReliableInOrder = 3, Chat = 4 }
-    public enum NetworkSessionEndReason { ClientSignedOut, HostEndedSession, RemovedByHost, Disconnected }
+    /// <summary>The kind of session: on this machine only, over the local network, or on Xbox LIVE.</summary>
+    public enum NetworkSessionType
+    {
+        /// <summary>All gamers play on this machine; no network traffic.</summary>
+        Local,
 
-    public class NetworkSessionProperties : List<int?> { }
+        /// <summary>Machines on the local network (here: TCP to a configurable address).</summary>
+        SystemLink,
 
+        /// <summary>Xbox LIVE unranked; not available here.</summary>
+        PlayerMatch,
+
+        /// <summary>Xbox LIVE ranked; not available here.</summary>
+        Ranked
+    }
+
+    /// <summary>Where a session is in its life.</summary>
+    public enum NetworkSessionState
+    {
+        /// <summary>Gamers are gathering; the game has not started.</summary>
+        Lobby,
+
+        /// <summary>The host has started the game.</summary>
+        Playing,
+
+        /// <summary>The session is over (disposed, or ended by the host or the network).</summary>
+        Ended
+    }
+
+    /// <summary>How a packet should travel. Every packet here is delivered reliably and in order.</summary>
+    [Flags]
+    public enum SendDataOptions
+    {
+        /// <summary>No guarantee asked for.</summary>
+        None = 0,
+
+        /// <summary>The packet must arrive.</summary>
+        Reliable = 1,
+
+        /// <summary>Packets must arrive in the order sent.</summary>
+        InOrder = 2,
+
+        /// <summary>Both Reliable and InOrder.</summary>
+        ReliableInOrder = 3,
+
+        /// <summary>A chat message.</summary>
+        Chat = 4
+    }
+
+    /// <summary>Why a session ended.</summary>
+    public enum NetworkSessionEndReason
+    {
+        /// <summary>The local gamer left (disposed the session) without being the host.</summary>
+        ClientSignedOut,
+
+        /// <summary>The host ended (disposed) the session.</summary>
+        HostEndedSession,
+
+        /// <summary>The host removed this machine from the session.</summary>
+        RemovedByHost,
+
+        /// <summary>The connection to the host was lost.</summary>
+        Disconnected
+    }
+
+    /// <summary>Search and creation properties of a session; they are not used to match sessions here.</summary>
+    public class NetworkSessionProperties : List<int?>
+    {
+    }
+
+    /// <summary>Arguments of NetworkSession.GamerJoined.</summary>
     public class GamerJoinedEventArgs : EventArgs
     {
-        public GamerJoinedEventArgs(NetworkGamer gamer) { Gamer = gamer; }
+        /// <summary>Creates the arguments for a gamer who joined.</summary>
+        public GamerJoinedEventArgs(NetworkGamer gamer)
+        {
+            Gamer = gamer;
+        }
+
+        /// <summary>The gamer who joined.</summary>
         public NetworkGamer Gamer { get; private set; }
     }
 
+    /// <summary>Arguments of NetworkSession.GamerLeft.</summary>
     public class GamerLeftEventArgs : EventArgs
     {
-        public GamerLeftEventArgs(NetworkGamer gamer) { Gamer = gamer; }
+        /// <summary>Creates the arguments for a gamer who left.</summary>
+        public GamerLeftEventArgs(NetworkGamer gamer)
+        {
+            Gamer = gamer;
+        }
+
+        /// <summary>The gamer who left.</summary>
         public NetworkGamer Gamer { get; private set; }
     }
 
+    /// <summary>Arguments of NetworkSession.SessionEnded.</summary>
     public class NetworkSessionEndedEventArgs : EventArgs
     {
-        public NetworkSessionEndedEventArgs(NetworkSessionEndReason reason) { EndReason = reason; }
+        /// <summary>Creates the arguments for a session that ended for the given reason.</summary>
+        public NetworkSessionEndedEventArgs(NetworkSessionEndReason reason)
+        {
+            EndReason = reason;
+        }
+
+        /// <summary>Why the session ended.</summary>
         public NetworkSessionEndReason EndReason { get; private set; }
     }
 
+    /// <summary>A session could not be joined (it is full, has ended, or could not be reached).</summary>
     public class NetworkSessionJoinException : Exception
     {
-        public NetworkSessionJoinException(string message) : base(message) { }
+        /// <summary>Creates the exception with a message saying why the join failed.</summary>
+        public NetworkSessionJoinException(string message)
+            : base(message)
+        {
+        }
+
+        internal NetworkSessionJoinException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 
-    public class NetworkGamer : Gamer
-    {
-        public byte Id { get; internal set; }
-        public bool IsHost { get; internal set; }
-        public bool IsLocal { get { return this is LocalNetworkGamer; } }
-        public bool IsReady { get; set; }
-        public bool IsMutedByLocalUser { get { return false; } }
-        public bool IsTalking { get { return false; } }
-        public bool HasVoice { get { return false; } }
-        public TimeSpan RoundtripTime { get; internal set; }
-    }
-
-    public class LocalNetworkGamer : NetworkGamer
-    {
-        public SignedInGamer SignedInGamer { get; internal set; }
-        public bool IsDataAvailable { get { throw new NotImplementedException(); } }
-        public int ReceiveData(PacketReader data, out NetworkGamer sender) { throw new NotImplementedException(); }
-        public void SendData(PacketWriter data, SendDataOptions options) { throw new NotImplementedException(); }
-        public void SendData(PacketWriter data, SendDataOptions options, NetworkGamer recipient) { throw new NotImplementedException(); }
-    }
-
+    /// <summary>
+    /// A read-only list of gamers. A session hands out a new collection whenever its gamers change,
+    /// so a collection that is being enumerated never changes under the caller.
+    /// </summary>
     public class GamerCollection<T> : ReadOnlyCollection<T> where T : NetworkGamer
     {
-        internal GamerCollection(IList<T> list) : base(list) { }
+        internal GamerCollection(IList<T> list)
+            : base(list)
+        {
+        }
     }
 
+    /// <summary>A session that a find operation saw and that may be joined.</summary>
     public class AvailableNetworkSession
     {
+        internal AvailableNetworkSession()
+        {
+        }
+
+        /// <summary>The gamertag of the session's host.</summary>
         public string HostGamertag { get; internal set; }
+
+        /// <summary>How many gamers were in the session when it was found.</summary>
         public int CurrentGamerCount { get; internal set; }
+
+        /// <summary>How many more gamers could join when it was found.</summary>
         public int OpenPublicGamerSlots { get; internal set; }
+
+        /// <summary>Where the host answered.</summary>
+        internal IPEndPoint EndPoint { get; set; }
+
+        /// <summary>The host's session, so that a join never lands in a newer session on the same port.</summary>
+        internal Guid SessionId { get; set; }
+
+        /// <summary>The local gamers given to the find operation; they are the ones who join.</summary>
+        internal IList<SignedInGamer> LocalGamers { get; set; }
     }
 
+    /// <summary>The sessions a find operation returned.</summary>
     public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
     {
-        internal AvailableNetworkSessionCollection(IList<AvailableNetworkSession> list) : base(list) { }
-        public void Dispose() { }
-    }
+        internal AvailableNetworkSessionCollection(IList<AvailableNetworkSession> list)
+            : base(list)
+        {
+        }
 
-    public class PacketWriter : BinaryWriter
-    {
-        public PacketWriter() : base(new MemoryStream()) { }
-        public int Length { get { return (int)BaseStream.Length; } }
-        public void Write(Vector3 value) { Write(value.X); Write(value.Y); Write(value.Z); }
-        public void Write(Quaternion value) { Write(value.X); Write(value.Y); Write(value.Z); Write(value.W); }
-    }
-
-    public class PacketReader : BinaryReader
-    {
-        public PacketReader() : base(new MemoryStream()) { }
-        public int Length { get { return (int)BaseStream.Length; } }
-        public int Position { get { return (int)BaseStream.Position; } }
-        public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
-        public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
-    }
-
-    public class NetworkSession : IDisposable
-    {
-        public static event EventHandler<InviteAcceptedEventArgs> InviteAccepted;
-
-        public event EventHandler<GamerJoinedEventArgs> GamerJoined;
-        public event EventHandler<GamerLeftEventArgs> GamerLeft;
-        public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
-
-        public GamerCollection<NetworkGamer> AllGamers { get; private set; }
-        public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
-        public NetworkGamer Host { get; private set; }
-        public bool IsHost { get; private set; }
-        public NetworkSessionState SessionState { get; private set; }
-        public NetworkSessionType SessionType { get; private set; }
-        public TimeSpan SimulatedLatency { get; set; }
-        public bool IsDisposed { get; private set; }
-
-        public static IAsyncResult BeginCreate(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, int maxGamers, int privateGamerSlots, NetworkSessionProperties sessionProperties, AsyncCallback callback, object asyncState) { throw new NotImplementedException(); }
-        public static NetworkSession EndCreate(IAsyncResult result) { throw new NotImplementedException(); }
-        public static IAsyncResult BeginFind(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, NetworkSessionProperties searchProperties, AsyncCallback callback, object asyncState) { throw new NotImplementedException(); }
-        public static AvailableNetworkSessionCollection EndFind(IAsyncResult result) { throw new NotImplementedException(); }
-        public static IAsyncResult BeginJoin(AvailableNetworkSession availableSession, AsyncCallback callback, object asyncState) { throw new NotImplementedException(); }
-        public static NetworkSession EndJoin(IAsyncResult result) { throw new NotImplementedException(); }
-        public static IAsyncResult BeginJoinInvited(IEnumerable<SignedInGamer> localGamers, AsyncCallback callback, object asyncState) { throw new NotImplementedException(); }
-        public static NetworkSession EndJoinInvited(IAsyncResult result) { throw new NotImplementedException(); }
-
-        public void AddLocalGamer(SignedInGamer gamer) { throw new NotImplementedException(); }
-        public void StartGame() { throw new NotImplementedException(); }
-        public void EndGame() { throw new NotImplementedException(); }
-        public void Update() { throw new NotImplementedException(); }
-        public void Dispose() { IsDisposed = true; }
+        /// <summary>Nothing is held open by a find result; disposing it does nothing.</summary>
+        public void Dispose()
+        {
+        }
     }
 }

@@ -75,10 +75,16 @@ namespace HockeyAction.Tests
 
         public void Press(Keys key)
         {
-            setKeys.Invoke(null, new object[] { new List<Keys> { key } });
-            Frames(2);
+            Hold(2, key);
             setKeys.Invoke(null, new object[] { new List<Keys>() });
             Frames(2);
+        }
+
+        /// <summary>Holds the keys down for this many frames.</summary>
+        public void Hold(int frames, params Keys[] keys)
+        {
+            setKeys.Invoke(null, new object[] { new List<Keys>(keys) });
+            Frames(frames);
         }
 
         public T Top<T>() where T : GameScreen
