@@ -80,6 +80,8 @@ namespace HockeyAction.Networking
                 Game.Services.RemoveService(typeof(NetworkSession));
                 Game.Components.Remove(this);
 
+                // Leaving on purpose is not the session ending under us.
+                networkSession.SessionEnded -= NetworkSessionEnded;
                 networkSession.Dispose();
                 networkSession = null;
             }

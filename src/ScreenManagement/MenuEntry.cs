@@ -10,11 +10,6 @@ namespace HockeyAction.ScreenManagement
     /// </summary>
     public class MenuEntry
     {
-        /// <summary>
-        /// Rows are at most this tall, so ten rows starting at y = 200 end above the footer.
-        /// </summary>
-        const int MAX_HEIGHT = 40;
-
         public string Text { get; set; }
 
         public Vector2 Position { get; set; }
@@ -43,17 +38,24 @@ namespace HockeyAction.ScreenManagement
         public virtual void Draw(MenuScreen screen, bool isSelected, GameTime gameTime)
         {
             SpriteBatch spriteBatch = screen.ScreenManager.spriteBatch;
-            SpriteFont font = screen.ScreenManager.font28Regular;
+            SpriteFont font = screen.ScreenManager.font18Bold;
 
             Color color = isSelected ? Color.Yellow : Color.White;
 
-            spriteBatch.DrawString(font, Text, Position + new Vector2(1, 1), Color.DarkGray * screen.TransitionAlpha);
-            spriteBatch.DrawString(font, Text, Position, color * screen.TransitionAlpha);
+            // The text is centred on Position vertically, like the value columns some menus draw
+            // beside their entries.
+            Vector2 origin = new Vector2(0, font.LineSpacing / 2);
+
+            spriteBatch.DrawString(font, Text, Position + new Vector2(1, 1), Color.DarkGray * screen.TransitionAlpha, 0, origin, 1.0f, SpriteEffects.None, 0);
+            spriteBatch.DrawString(font, Text, Position, color * screen.TransitionAlpha, 0, origin, 1.0f, SpriteEffects.None, 0);
         }
 
+        /// <summary>
+        /// One line of the menu font, so ten rows starting at y = 200 end above the footer.
+        /// </summary>
         public virtual int GetHeight(MenuScreen screen)
         {
-            return Math.Min(MAX_HEIGHT, screen.ScreenManager.font28Regular.LineSpacing);
+            return screen.ScreenManager.font18Bold.LineSpacing;
         }
     }
 }
