@@ -8,6 +8,7 @@ using HockeyAction.PlayerProfiles;
 using HockeyAction.ScreenManagement;
 using HockeyAction.Screens.GameScreens;
 using HockeyAction.Screens.LobbyScreens;
+using HockeyAction.Screens.MenuScreens;
 using Xunit;
 
 namespace HockeyAction.Tests
@@ -49,6 +50,17 @@ namespace HockeyAction.Tests
 
                 Assert.True(Vector3.Distance(start, skater.currentPosition) > 10, "the controlled skater did not move");
                 Assert.True(logic.currentPeriodTime < clock, "the clock did not run");
+
+                // Escape pauses; the host can take everyone back to the lobby, then end the session.
+                harness.Press(Keys.Escape);
+                harness.RunUntil(() => harness.Top<PauseMenuScreen>() != null && harness.Top<PauseMenuScreen>().ScreenState == ScreenState.Active);
+                harness.Choose(Resources.ReturnToLobby);
+                harness.RunUntil(() => harness.Top<QuickMatchLobbyScreen>() != null && harness.Top<QuickMatchLobbyScreen>().ScreenState == ScreenState.Active);
+                Assert.Null(harness.Top<GameplayScreen>());
+                harness.Press(Keys.Escape);
+                harness.Press(Keys.Enter);
+                harness.RunUntil(() => harness.Top<MainMenuScreen>() != null && harness.Top<QuickMatchLobbyScreen>() == null);
+                Assert.Null(harness.Game.Services.GetService(typeof(Microsoft.Xna.Framework.Net.NetworkSession)));
             }
         }
 
