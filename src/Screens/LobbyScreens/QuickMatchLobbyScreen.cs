@@ -467,7 +467,7 @@ namespace HockeyAction.Screens.LobbyScreens
             if (!alreadyHere && base.networkSession.LocalGamers.Count < NetworkSessionComponent.MaxLocalGamers)
             {
                 networkSession.AddLocalGamer(gamer);
-                gamer.Tag = new LobbyPlayerSettings();
+                networkSession.LocalGamers.First(localGamer => localGamer.SignedInGamer == gamer).Tag = new LobbyPlayerSettings();
             }
         }
     }
