@@ -1540,18 +1540,19 @@ namespace HockeyAction.GameLogic
                         profile.hockeyPlayers[index].currentPositionSmoothing = 1.0f;
                     }
 
-                    float senderlatency = (float)(networkSession.SimulatedLatency.Seconds + (sender.RoundtripTime.Seconds / 2));
+                    float senderlatency = (float)(networkSession.SimulatedLatency.TotalSeconds + (sender.RoundtripTime.TotalSeconds / 2));
 
                     this.CalculateCurrentLatency(gameTime, senderlatency, senderTime);
 
                     // When the goalie is pulled, slot 0 holds the extra skater model. Otherwise
-                    // the goalie's identity is updated in place.
+                    // it holds the goalie model again, with the current goalie's identity.
                     if (profile.isGoaliePulled)
                     {
                         profile.hockeyPlayers[0] = profile.sixthPlayerModel;
                     }
                     else
                     {
+                        profile.hockeyPlayers[0] = profile.goalieModel;
                         profile.hockeyPlayers[0].playerInformationIndex = profile.currentGoalie;
                     }
 
@@ -1701,7 +1702,7 @@ namespace HockeyAction.GameLogic
                         profile.hockeyPlayers[index].currentPositionSmoothing = 1.0f;
                     }
 
-                    float senderlatency = (float)(networkSession.SimulatedLatency.Seconds + (sender.RoundtripTime.Seconds / 2));
+                    float senderlatency = (float)(networkSession.SimulatedLatency.TotalSeconds + (sender.RoundtripTime.TotalSeconds / 2));
 
                     this.CalculateCurrentLatency(gameTime, senderlatency, senderTime);
 
@@ -1711,6 +1712,7 @@ namespace HockeyAction.GameLogic
                     }
                     else
                     {
+                        profile.hockeyPlayers[0] = profile.goalieModel;
                         profile.hockeyPlayers[0].playerInformationIndex = profile.currentGoalie;
                     }
 

@@ -265,10 +265,11 @@ namespace HockeyAction.Screens.GameScreens
             {
                 // Online mode never stops updating on lost focus, since the other player's game
                 // continues; instead gamers are marked unready once per change and gameIsPaused
-                // records that state.
+                // records that state. An exiting screen marks nobody: the lobby it returns to has
+                // already replaced the gamers' profiles.
                 if (this.gameMode == 2)
                 {
-                    if (!base.IsActive && !this.gameIsPaused)
+                    if (!base.IsActive && !this.gameIsPaused && !IsExiting)
                     {
                         this.gameLogic.MarkGamersAsUnready();
                         this.gameIsPaused = true;

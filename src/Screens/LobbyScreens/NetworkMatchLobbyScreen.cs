@@ -39,6 +39,13 @@ namespace HockeyAction.Screens.LobbyScreens
                 player.Tag = new LobbyPlayerSettings();
             }
 
+            // A gamer who joins later gets settings of his own too.
+            networkSession.GamerJoined += delegate(object sender, GamerJoinedEventArgs e)
+            {
+                if (e.Gamer.Tag == null)
+                    e.Gamer.Tag = new LobbyPlayerSettings();
+            };
+
         }
 
         #endregion
@@ -402,7 +409,9 @@ namespace HockeyAction.Screens.LobbyScreens
 
             if (!IsExiting)
             {
-                if (networkSession.SessionState == NetworkSessionState.Lobby)
+                // Once playing, settings and team data are exchanged and the game loads; in the
+                // lobby, lobby choices are exchanged until everyone is ready.
+                if (networkSession.SessionState == NetworkSessionState.Playing)
                 {
                     if (networkSession.IsHost)
                     {
