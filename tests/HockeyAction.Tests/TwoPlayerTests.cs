@@ -27,6 +27,15 @@ namespace HockeyAction.Tests
             Program.inputState.currentGamePadStates[1] = new GamePadState();
         }
 
+        /// <summary>One frame of the match's own input and update with pad two in this state.</summary>
+        static void Drive(GamePlayLogic logic, GameHarness harness, GamePadState padTwo, GameTime frame)
+        {
+            Program.inputState.previousGamePadStates[1] = Program.inputState.currentGamePadStates[1];
+            Program.inputState.currentGamePadStates[1] = padTwo;
+            logic.HandlePlayerInput(harness.ScreenManager);
+            logic.Update(frame, harness.ScreenManager);
+        }
+
         [Fact]
         public void SecondPadJoinsTheLobbyAndDrivesOnlyItsOwnSide()
         {
@@ -56,28 +65,35 @@ namespace HockeyAction.Tests
                 FieldInfo gameLogic = typeof(GameplayScreen).GetField("gameLogic", BindingFlags.NonPublic | BindingFlags.Instance);
                 GamePlayLogic logic = (GamePlayLogic)gameLogic.GetValue(harness.Top<GameplayScreen>());
                 Assert.IsType<LocalTwoPlayerLogic>(logic);
-                // Both sides are human, so somebody has to take the face-off.
-                for (int i = 0; i < 100 && (logic.faceOff || logic.faceOffBreak); i++)
-                    harness.Hold(10, Keys.Up);
-                harness.Hold(1);
-                Assert.False(logic.faceOff || logic.faceOffBreak);
-
-                HockeyPlayer home = logic.homeTeam.hockeyPlayers[logic.homeTeam.activePlayer];
-                HockeyPlayer away = logic.awayTeam.hockeyPlayers[logic.awayTeam.activePlayer];
-                Vector3 homeStart = home.currentPosition, awayStart = away.currentPosition;
-
+                // Pad two takes the face-off; side one gets no input at all.
                 GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
+                GamePadState rightStickDown = new GamePadState(new GamePadThumbSticks(Vector2.Zero, new Vector2(0, -1)), new GamePadTriggers(), new GamePadButtons(), new GamePadDPad());
+                for (int i = 0; i < 2000 && (logic.faceOff || logic.faceOffBreak); i++)
+                    Drive(logic, harness, rightStickDown, frame);
+                Assert.False(logic.faceOff || logic.faceOffBreak);
+                Assert.Equal(1, logic.awayTeam.faceOffsWon);
+
+                // Nobody may pick up the puck meanwhile, so control stays with these two skaters.
+                GamePlayLogic.hockeyPuck.RemoveTheCurrentPuckHolder();
+                foreach (HockeyPlayer player in logic.homeTeam.hockeyPlayers.Concat(logic.awayTeam.hockeyPlayers))
+                    player.getPuckDelayCounter = 100000;
+
                 GamePadState stickRight = new GamePadState(new GamePadThumbSticks(new Vector2(1, 0), Vector2.Zero), new GamePadTriggers(), new GamePadButtons(), new GamePadDPad());
+                float awayMovedRight = 0, homeMoved = 0;
                 for (int i = 0; i < 40; i++)
                 {
-                    Program.inputState.previousGamePadStates[1] = Program.inputState.currentGamePadStates[1];
-                    Program.inputState.currentGamePadStates[1] = stickRight;
-                    logic.HandlePlayerInput(harness.ScreenManager);
-                    logic.Update(frame, harness.ScreenManager);
+                    HockeyPlayer home = logic.homeTeam.hockeyPlayers[logic.homeTeam.activePlayer];
+                    HockeyPlayer away = logic.awayTeam.hockeyPlayers[logic.awayTeam.activePlayer];
+                    Vector3 homeBefore = home.currentPosition, awayBefore = away.currentPosition;
+
+                    Drive(logic, harness, stickRight, frame);
+
+                    awayMovedRight += away.currentPosition.X - awayBefore.X;
+                    homeMoved += Vector3.Distance(homeBefore, home.currentPosition);
                 }
 
-                Assert.True(away.currentPosition.X - awayStart.X > 20, "side two did not move");
-                Assert.True(Vector3.Distance(homeStart, home.currentPosition) < 1, "side one moved");
+                Assert.True(awayMovedRight > 20, "side two did not move");
+                Assert.True(homeMoved < 1, "side one moved");
             }
         }
     }
