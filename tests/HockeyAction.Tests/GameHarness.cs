@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Input;
+using HockeyAction.GameLogic;
 using HockeyAction.ScreenManagement;
+using HockeyAction.Screens.GameScreens;
 using HockeyAction.Screens.MenuScreens;
 using Xunit;
 
@@ -58,8 +60,28 @@ namespace HockeyAction.Tests
         /// <summary>Runs the splash through to the main menu and waits until it takes input.</summary>
         public MainMenuScreen ToMainMenu()
         {
-            RunUntil(() => Top<MainMenuScreen>() != null && Top<MainMenuScreen>().ScreenState == ScreenState.Active, 1500);
-            return Top<MainMenuScreen>();
+            return WaitForActive<MainMenuScreen>(1500);
+        }
+
+        /// <summary>True once the topmost screen of this type is fully on.</summary>
+        public bool IsActive<T>() where T : GameScreen
+        {
+            T screen = Top<T>();
+            return screen != null && screen.ScreenState == ScreenState.Active;
+        }
+
+        /// <summary>Runs until the topmost screen of this type is fully on, and returns it.</summary>
+        public T WaitForActive<T>(int maxFrames = 2000) where T : GameScreen
+        {
+            RunUntil(IsActive<T>, maxFrames);
+            return Top<T>();
+        }
+
+        /// <summary>The rules of the match that the topmost gameplay screen runs.</summary>
+        public GamePlayLogic MatchLogic()
+        {
+            FieldInfo gameLogic = typeof(GameplayScreen).GetField("gameLogic", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (GamePlayLogic)gameLogic.GetValue(Top<GameplayScreen>());
         }
 
         /// <summary>Moves the selection of the top menu to the entry with this text and picks it.</summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using HockeyAction.GameLogic;
@@ -20,13 +19,11 @@ namespace HockeyAction.Tests
         {
             harness.ToMainMenu();
             harness.Choose("QUICK MATCH");
-            harness.RunUntil(() => harness.Top<QuickMatchLobbyScreen>() != null && harness.Top<QuickMatchLobbyScreen>().ScreenState == ScreenState.Active);
+            harness.WaitForActive<QuickMatchLobbyScreen>();
             harness.Press(Keys.Left);
             harness.Press(Keys.Enter);
-            harness.RunUntil(() => harness.Top<GameplayScreen>() != null && harness.Top<GameplayScreen>().ScreenState == ScreenState.Active);
-
-            FieldInfo gameLogic = typeof(GameplayScreen).GetField("gameLogic", BindingFlags.NonPublic | BindingFlags.Instance);
-            return (GamePlayLogic)gameLogic.GetValue(harness.Top<GameplayScreen>());
+            harness.WaitForActive<GameplayScreen>();
+            return harness.MatchLogic();
         }
 
         [Fact]
@@ -53,9 +50,9 @@ namespace HockeyAction.Tests
 
                 // Escape pauses; the host can take everyone back to the lobby, then end the session.
                 harness.Press(Keys.Escape);
-                harness.RunUntil(() => harness.Top<PauseMenuScreen>() != null && harness.Top<PauseMenuScreen>().ScreenState == ScreenState.Active);
+                harness.WaitForActive<PauseMenuScreen>();
                 harness.Choose(Resources.ReturnToLobby);
-                harness.RunUntil(() => harness.Top<QuickMatchLobbyScreen>() != null && harness.Top<QuickMatchLobbyScreen>().ScreenState == ScreenState.Active);
+                harness.WaitForActive<QuickMatchLobbyScreen>();
                 Assert.Null(harness.Top<GameplayScreen>());
                 harness.Press(Keys.Escape);
                 harness.Press(Keys.Enter);
@@ -77,7 +74,7 @@ namespace HockeyAction.Tests
                     {
                         harness.RunUntil(() => harness.Top<PeriodPauseScreen>() != null, 5000);
                         Assert.Equal(period + 1, logic.currentPeriod);
-                        harness.RunUntil(() => harness.Top<PeriodPauseScreen>().ScreenState == ScreenState.Active);
+                        harness.WaitForActive<PeriodPauseScreen>();
                         harness.Choose("NEXT PERIOD");
                         harness.RunUntil(() => harness.Top<PeriodPauseScreen>() == null);
                     }

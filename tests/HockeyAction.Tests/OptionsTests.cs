@@ -15,8 +15,7 @@ namespace HockeyAction.Tests
             {
                 harness.ToMainMenu();
                 harness.Choose("OPTIONS");
-                OptionScreen options = harness.Top<OptionScreen>();
-                harness.RunUntil(() => options.ScreenState == ScreenState.Active);
+                OptionScreen options = harness.WaitForActive<OptionScreen>();
 
                 harness.Choose("MENU MUSIC [ ON ]");
                 Assert.True(Program.menuMusicOff);

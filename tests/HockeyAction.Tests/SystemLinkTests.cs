@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -39,7 +38,7 @@ namespace HockeyAction.Tests
                 harness.Frames(20);
 
                 harness.Choose(Resources.CreateSession);
-                harness.RunUntil(() => harness.Top<NetworkMatchLobbyScreen>() != null && harness.Top<NetworkMatchLobbyScreen>().ScreenState == ScreenState.Active);
+                harness.WaitForActive<NetworkMatchLobbyScreen>();
                 NetworkSession host = (NetworkSession)harness.Game.Services.GetService(typeof(NetworkSession));
 
                 List<SignedInGamer> gamers = new List<SignedInGamer> { Gamer.SignedInGamers[PlayerIndex.Two] };
@@ -88,11 +87,10 @@ namespace HockeyAction.Tests
 
                 // Ready on the host starts the game on both machines.
                 harness.Press(Keys.Enter);
-                for (int i = 0; i < 3000 && !(harness.Top<GameplayScreen>() != null && harness.Top<GameplayScreen>().ScreenState == ScreenState.Active); i++)
+                for (int i = 0; i < 3000 && !harness.IsActive<GameplayScreen>(); i++)
                     step();
                 Assert.Equal(NetworkSessionState.Playing, client.SessionState);
-                FieldInfo gameLogic = typeof(GameplayScreen).GetField("gameLogic", BindingFlags.NonPublic | BindingFlags.Instance);
-                Assert.IsType<OnlineTwoPlayerLogic>(gameLogic.GetValue(harness.Top<GameplayScreen>()));
+                Assert.IsType<OnlineTwoPlayerLogic>(harness.MatchLogic());
 
                 // Once the client says it is ready, the host streams match packets to it.
                 HashSet<byte> messages = new HashSet<byte>();

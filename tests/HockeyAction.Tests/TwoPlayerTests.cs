@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
@@ -43,8 +42,7 @@ namespace HockeyAction.Tests
             {
                 harness.ToMainMenu();
                 harness.Choose("QUICK MATCH");
-                harness.RunUntil(() => harness.Top<QuickMatchLobbyScreen>() != null && harness.Top<QuickMatchLobbyScreen>().ScreenState == ScreenState.Active);
-                QuickMatchLobbyScreen lobby = harness.Top<QuickMatchLobbyScreen>();
+                QuickMatchLobbyScreen lobby = harness.WaitForActive<QuickMatchLobbyScreen>();
                 NetworkSession session = (NetworkSession)harness.Game.Services.GetService(typeof(NetworkSession));
 
                 PadTwo(lobby.HandleInput, Buttons.X);
@@ -60,10 +58,9 @@ namespace HockeyAction.Tests
 
                 harness.Press(Keys.Enter);
                 PadTwo(lobby.HandleInput, Buttons.A);
-                harness.RunUntil(() => harness.Top<GameplayScreen>() != null && harness.Top<GameplayScreen>().ScreenState == ScreenState.Active);
+                harness.WaitForActive<GameplayScreen>();
 
-                FieldInfo gameLogic = typeof(GameplayScreen).GetField("gameLogic", BindingFlags.NonPublic | BindingFlags.Instance);
-                GamePlayLogic logic = (GamePlayLogic)gameLogic.GetValue(harness.Top<GameplayScreen>());
+                GamePlayLogic logic = harness.MatchLogic();
                 Assert.IsType<LocalTwoPlayerLogic>(logic);
                 // Pad two takes the face-off; side one gets no input at all.
                 GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
