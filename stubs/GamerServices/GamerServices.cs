@@ -4,9 +4,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("HockeyAction.Tests")]
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
@@ -19,8 +16,8 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// <summary>Stand-in for the Xbox Guide (system overlay).</summary>
     public static partial class Guide
     {
-        /// <summary>The game is unpaid; only a test's own call may change that.</summary>
-        public static bool IsTrialMode { get; internal set; } = true;
+        /// <summary>The game is unpaid.</summary>
+        public static bool IsTrialMode { get { return true; } }
 
         /// <summary>No system overlay is ever shown over the game.</summary>
         public static bool IsVisible { get { return false; } }

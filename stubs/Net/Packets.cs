@@ -14,12 +14,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        /// <summary>How many bytes have been written since the last send.</summary>
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
         /// <summary>Writes the three components X, Y, Z as floats.</summary>
         public void Write(Vector3 value)
         {
@@ -56,18 +50,6 @@ namespace Microsoft.Xna.Framework.Net
         public PacketReader()
             : base(new MemoryStream())
         {
-        }
-
-        /// <summary>The length of the current packet in bytes.</summary>
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
-        /// <summary>How many bytes of the current packet have been read.</summary>
-        public int Position
-        {
-            get { return (int)BaseStream.Position; }
         }
 
         /// <summary>Reads three floats as a Vector3 (X, Y, Z).</summary>

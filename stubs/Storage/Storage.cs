@@ -57,8 +57,6 @@ namespace Microsoft.Xna.Framework.Storage
             this.folder = folder;
         }
 
-        public bool IsDisposed { get; private set; }
-
         public bool FileExists(string file) { return File.Exists(Path.Combine(folder, file)); }
 
         public void DeleteFile(string file) { File.Delete(Path.Combine(folder, file)); }
@@ -67,7 +65,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public Stream OpenFile(string file, FileMode mode) { return File.Open(Path.Combine(folder, file), mode); }
 
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 
     /// <summary>An operation that finished when it began; the callback runs before Begin returns.</summary>

@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using HockeyAction.ScreenManagement;
 using HockeyAction.Screens.MenuScreens;
@@ -58,7 +57,6 @@ namespace HockeyAction.Tests
                 harness.Press(Keys.Enter);
                 harness.Frames(40);
 
-                Assert.True(Guide.IsTrialMode);
                 Assert.Contains(menu.menuEntries, entry => entry.Text == "UNLOCK THIS GAME");
             }
         }

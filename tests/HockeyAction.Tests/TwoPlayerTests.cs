@@ -91,6 +91,12 @@ namespace HockeyAction.Tests
 
                 Assert.True(awayMovedRight > 20, "side two did not move");
                 Assert.True(homeMoved < 1, "side one moved");
+
+                // The pause menu reads the one keyboard for both players; one press moves one entry.
+                harness.Press(Keys.Escape);
+                PauseMenuScreen pause = harness.WaitForActive<PauseMenuScreen>();
+                harness.Press(Keys.Down);
+                Assert.Equal(1, pause.selectedEntry);
             }
         }
     }

@@ -159,9 +159,7 @@ namespace HockeyAction.Screens.GameScreens
             else if (Cancel(playerIndex))
                 buttonPressed = true;
 
-            // This assignment overwrites the menu-button result, so the return value reflects only
-            // whether the statistics panel handled input.
-            buttonPressed = gameStatistics.HandleInput(playerIndex);
+            buttonPressed |= gameStatistics.HandleInput(playerIndex);
 
             return buttonPressed;          
         }
