@@ -68,6 +68,44 @@ namespace HockeyAction.Tests
             Assert.Equal(-500, center.GetMovementAreaBox(false, arena, -500).Min.Z + 50);
             Assert.Equal(500, center.GetMovementAreaBox(false, arena, 500).Min.Z + 50);
             Assert.Equal(-50, center.GetMovementAreaBox(false, arena, 0).Min.Z + 50);
+
+            // So does every other away skater: its own end is -z, the end it attacks +z.
+            for (int i = 1; i < logic.awayTeam.hockeyPlayers.Length; i++)
+            {
+                var skater = logic.awayTeam.hockeyPlayers[i];
+                Assert.True(skater.GetMovementAreaBox(false, arena, -500).Max.Z < 0, skater.GetType().Name);
+                Assert.True(skater.GetMovementAreaBox(false, arena, 500).Min.Z > 0, skater.GetType().Name);
+            }
+        }
+
+        [Fact]
+        public void FastPuckDeflectedByAnEarlierSkaterIsATackle()
+        {
+            PlayerProfile team = logic.awayTeam;
+            foreach (var player in team.hockeyPlayers)
+                player.getPuckDelayCounter = 1000;
+            BoundingBox body = team.hockeyPlayers[1].playerBoundingBox;
+            Vector3 centre = (body.Min + body.Max) / 2;
+            MovePuck(new Vector3(body.Min.X - 2, centre.Y, centre.Z), new Vector3(body.Min.X - 2, centre.Y, centre.Z));
+            puck.direction = Vector3.UnitX;
+            puck.speed = 20;
+
+            Assert.True(team.CollisionPlayersAndPuck(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16)), puck));
+            Assert.Equal(6, puck.speed);
+            Assert.Equal(-1, puck.direction.X);
+        }
+
+        [Fact]
+        public void PuckCollisionSpheresHaveThePuckRadiusAroundThePuck()
+        {
+            puck.position = new Vector3(100, 0, 200);
+            puck.UpdateBoundingSphere();
+            Assert.Equal(new BoundingSphere(puck.position, HockeyPuck.RADIUS), puck.boundingSphere);
+
+            PuckState predicted = new PuckState();
+            predicted.position = new Vector3(100, 0, 200);
+            predicted.UpdateBoundingSphere(HockeyPuck.RADIUS);
+            Assert.Equal(new BoundingSphere(predicted.position, HockeyPuck.RADIUS), predicted.boundingSphere);
         }
 
         [Fact]

@@ -723,10 +723,10 @@ namespace HockeyAction.Models.HockeyPlayers
         ******************************************************************************************************/
         public virtual BoundingSphere GetPlayerBoundingSphere(Vector3 position)
         {
-            // The sphere is centred on the unchanged position copied into temp, with the same 47.6
-            // radius as the big box.
+            // The sphere is centred 64 units above position, with the same 47.6 radius as the big
+            // box.
             Vector3 temp = position;
-            position.Y += 64f;
+            temp.Y += 64f;
             return new BoundingSphere(temp, RADIUS);
         }
         /******************************************************************************************************

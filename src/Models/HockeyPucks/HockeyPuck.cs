@@ -276,7 +276,7 @@ namespace HockeyAction.Models.HockeyPucks
         public void UpdateBoundingSphere()
         {
             boundingSphere = new BoundingSphere(position, 1.0f);
-            boundingSphere.Transform(Matrix.CreateScale(SCALE));
+            boundingSphere.Radius *= SCALE;
         }
 
         /// <summary>
@@ -635,7 +635,7 @@ namespace HockeyAction.Models.HockeyPucks
             //we need to move it close to the center of the corner and move it close to the board its about to hit so that its bouncings and waverings appear to be altered.
             if (hockeyArena.corners[0].Intersects(puckState.boundingSphere))//This hit the left side, bottom corner (when the net is facing the top, this is the right corner)
             {
-                if (Math.Abs(direction.Z) > Math.Abs(direction.X))
+                if (Math.Abs(puckState.direction.Z) > Math.Abs(puckState.direction.X))
                 {
                     //compute the corner bounds
                     boundX = hockeyArena.GetCornerBoundX(1, puckState.position.Z + RADIUS);
@@ -674,7 +674,7 @@ namespace HockeyAction.Models.HockeyPucks
             }
             else if (hockeyArena.corners[1].Intersects(puckState.boundingSphere)) //This hit the left side, top corner (when the net is facing the top, this is the left corner)
             {
-                if (Math.Abs(direction.Z) > Math.Abs(direction.X))
+                if (Math.Abs(puckState.direction.Z) > Math.Abs(puckState.direction.X))
                 {
                     boundX = hockeyArena.GetCornerBoundX(2, puckState.position.Z - RADIUS);
                     boundX += RADIUS;
@@ -711,7 +711,7 @@ namespace HockeyAction.Models.HockeyPucks
             }
             else if (hockeyArena.corners[2].Intersects(puckState.boundingSphere)) //This hit the right side, top corner (when the net is facing the top, this is the left corner)
             {
-                if (Math.Abs(direction.Z) > Math.Abs(direction.X))
+                if (Math.Abs(puckState.direction.Z) > Math.Abs(puckState.direction.X))
                 {
                     boundX = hockeyArena.GetCornerBoundX(3, puckState.position.Z - RADIUS);
                     boundX -= RADIUS;
@@ -748,7 +748,7 @@ namespace HockeyAction.Models.HockeyPucks
             }
             else if (hockeyArena.corners[3].Intersects(puckState.boundingSphere))//This hit the right side, bottom corner (when the net is facing the top, this is the right corner)
             {
-                if (Math.Abs(direction.Z) > Math.Abs(direction.X))
+                if (Math.Abs(puckState.direction.Z) > Math.Abs(puckState.direction.X))
                 {
                     boundX = hockeyArena.GetCornerBoundX(4, puckState.position.Z + RADIUS);
                     boundX -= RADIUS;
@@ -909,7 +909,7 @@ namespace HockeyAction.Models.HockeyPucks
             bool[] collideWithGoal = new bool[3] { false, false, false };
 
             //How many iterations should the for loop go? (The puck's speed)
-            int iterations = (int)Math.Ceiling((double)speed);
+            int iterations = (int)Math.Ceiling((double)puckState.speed);
 
             //exam the path of the puck from where it was before the puck moved in the Update method.
             for (int i = 0; i <= iterations; i++)

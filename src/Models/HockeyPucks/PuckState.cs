@@ -26,11 +26,10 @@ namespace HockeyAction.Models.HockeyPucks
 
         public void UpdateBoundingSphere(float scale)
         {
-            // The sphere is rebuilt from position with radius 1 and then scaled, so the scale also
-            // multiplies the centre: position (2,0,0) at scale 0.5 gives centre (1,0,0) and radius
-            // 0.5.
+            // The sphere is rebuilt around position with radius 1 and then scaled, so the centre
+            // stays at position: scale 3 gives radius 3.
             boundingSphere = new BoundingSphere(position, 1.0f);
-            boundingSphere.Transform(Matrix.CreateScale(scale));
+            boundingSphere.Radius *= scale;
         }
     }
 }
