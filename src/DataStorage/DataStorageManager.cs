@@ -155,8 +155,12 @@ namespace HockeyAction.DataStorage
                 }
             }
 
+            // A close that failed dropped the device above, so the file may be incomplete.
+            if (Program.dataStorageManager.commonStorageDevice == null)
+                return;
 
-            // This message box is reached only when every write above succeeded.
+
+            // This message box is reached only when every write and the close above succeeded.
             MessageBoxScreen successfulSaveMessageBox = new MessageBoxScreen(Resources.SaveWasSuccessfull, false);
             screenManager.AddScreen(successfulSaveMessageBox, null);
         }

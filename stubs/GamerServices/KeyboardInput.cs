@@ -3,6 +3,7 @@
 // and one line of standard input, read without blocking the game, is the typed text. End of input
 // cancels, which the game sees as null.
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -15,7 +16,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             Console.WriteLine(title);
             Console.WriteLine(description + " [" + defaultText + "]");
 
-            Task<string> readLine = Task.Factory.StartNew(s => Console.In.ReadLine(), state);
+            // The input is the one in place when the keyboard opens, even if the line comes later.
+            TextReader input = Console.In;
+            Task<string> readLine = Task.Factory.StartNew(s => input.ReadLine(), state);
 
             if (callback != null)
                 readLine.ContinueWith(task => callback(task));

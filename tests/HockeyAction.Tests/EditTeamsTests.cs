@@ -58,9 +58,17 @@ namespace HockeyAction.Tests
                 harness.Press(Keys.Escape);
                 harness.Frames(40);
 
+                // A save file that cannot be written is not reported as saved.
+                string saveFile = Path.Combine(saveFolder, "HockeyAction-Teams", "hockeyTeams.sav");
+                Directory.CreateDirectory(saveFile);
+                harness.Choose("SAVE TEAMS");
+                harness.Frames(10);
+                Assert.Null(harness.Top<MessageBoxScreen>());
+                Directory.Delete(saveFile);
+
                 harness.Choose("SAVE TEAMS");
                 Assert.NotNull(harness.Top<MessageBoxScreen>());
-                Assert.True(File.Exists(Path.Combine(saveFolder, "HockeyAction-Teams", "hockeyTeams.sav")));
+                Assert.True(File.Exists(saveFile));
             }
 
             using (GameHarness harness = new GameHarness(saveFolder))
