@@ -15,8 +15,9 @@ namespace HockeyAction.HockeyTeamManagement
             // Each team gets 18 players, three defence lines and three forward lines; line entries
             // are indexes into that team's player array, not jersey numbers.
             hockeyTeams = new HockeyTeam[8];
-            // Every team block fills players in the same slot layout: 0-2 and 12-14 are
-            // defencemen, 3-5 left wingers, 6-8 centres, 9-11 right wingers, 15-17 goalies.
+            // Every team block fills players in the same slot layout, by the position byte that
+            // indexes PlayerInformation.gamePositions: 0-2 goalies, 3-5 left and 6-8 right
+            // defencemen, 9-11 left wingers, 12-14 centres, 15-17 right wingers.
             PlayerInformation[] players = new PlayerInformation[18];
             DefenceLine[] defenceLines = new DefenceLine[3];
             ForwardLine[] forwardLines = new ForwardLine[3];

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -115,6 +116,32 @@ namespace HockeyAction.Tests
                 Assert.Contains((byte)10, messages);
                 Assert.All(messages, message => Assert.InRange(message, (byte)1, (byte)24));
                 Assert.True(clientProfile.isReadyToPlay);
+
+                // The client's positions are carried forward by the time they took to arrive,
+                // here the session's simulated half second.
+                host.SimulatedLatency = TimeSpan.FromSeconds(0.5);
+                writer.Write((byte)10);
+                writer.Write(0f);
+                writer.Write(clientProfile.activePlayer);
+                writer.Write((byte)clientProfile.currentGoalie);
+                writer.Write(false);
+                foreach (var player in clientProfile.hockeyPlayers)
+                {
+                    writer.Write(player.currentPosition);
+                    writer.Write(player.currentDirection);
+                    writer.Write(player.rotation);
+                    writer.Write(0f);
+                    writer.Write(player.animationState);
+                    writer.Write(false);
+                }
+                clientGamer.SendData(writer, SendDataOptions.InOrder);
+                FieldInfo latency = typeof(OnlineTwoPlayerLogic).GetField("currentLatency", BindingFlags.NonPublic | BindingFlags.Instance);
+                for (int i = 0; i < 100 && (float)latency.GetValue(harness.MatchLogic()) == 0; i++)
+                {
+                    harness.Frames(1);
+                    client.Update();
+                }
+                Assert.InRange((float)latency.GetValue(harness.MatchLogic()), 0.5f, 1f);
 
                 client.Dispose();
             }

@@ -67,8 +67,9 @@ namespace HockeyAction.Screens.GameScreens
 
             bool host = false;
 
-            // Only a ranked session makes this machine the host for online logic. networkSession
-            // is read here without a null check, so a session object is required in every mode.
+            // This flag is the online logic's rankedMatch, true only in a ranked session; which
+            // machine hosts comes from networkSession.IsHost. networkSession is read here without
+            // a null check, so a session object is required in every mode.
             if (networkSession.SessionType == NetworkSessionType.Ranked)
                 host = true;
 
