@@ -86,7 +86,8 @@ namespace HockeyAction.Tests
                 player.getPuckDelayCounter = 1000;
             BoundingBox body = team.hockeyPlayers[1].playerBoundingBox;
             Vector3 centre = (body.Min + body.Max) / 2;
-            MovePuck(new Vector3(body.Min.X - 2, centre.Y, centre.Z), new Vector3(body.Min.X - 2, centre.Y, centre.Z));
+            Vector3 beside = new Vector3(body.Min.X - 2, centre.Y, centre.Z);
+            MovePuck(beside, beside);
             puck.direction = Vector3.UnitX;
             puck.speed = 20;
 
@@ -103,7 +104,7 @@ namespace HockeyAction.Tests
             Assert.Equal(new BoundingSphere(puck.position, HockeyPuck.RADIUS), puck.boundingSphere);
 
             PuckState predicted = new PuckState();
-            predicted.position = new Vector3(100, 0, 200);
+            predicted.position = puck.position;
             predicted.UpdateBoundingSphere(HockeyPuck.RADIUS);
             Assert.Equal(new BoundingSphere(predicted.position, HockeyPuck.RADIUS), predicted.boundingSphere);
         }
