@@ -17,7 +17,7 @@ namespace HockeyAction.Cameras
 {
     public class Camera
     {
-        public const int FACE_OFF_TINT_TIME = 120;
+        public const int FACE_OFF_TILT_TIME = 120;
         public Viewport viewPort;
         public Matrix view, projection;
         public Vector3 position, direction, up;
@@ -36,7 +36,7 @@ namespace HockeyAction.Cameras
 
         public float[] zOffsetToPuck = new float[] { 500, 400, 0 };
 
-        public int faceOffClock = FACE_OFF_TINT_TIME;
+        public int faceOffClock = FACE_OFF_TILT_TIME;
 
         //--------------------------------------------------------
         //
@@ -68,7 +68,7 @@ namespace HockeyAction.Cameras
             Vector3 dirToIce = directionToIce[(int)Program.currentCamera];
 
             // During a face-off the camera moves to 390 above the puck and looks almost straight
-            // down, for up to FACE_OFF_TINT_TIME updates.
+            // down, for up to FACE_OFF_TILT_TIME updates.
             if (faceOff && faceOffClock > 0)
             {
                 target.X = puckPosition.X;
@@ -81,7 +81,7 @@ namespace HockeyAction.Cameras
             // The countdown resets only once the face-off ends, so each new face-off gets the full
             // zoom time.
             if (!faceOff)
-                faceOffClock = FACE_OFF_TINT_TIME;
+                faceOffClock = FACE_OFF_TILT_TIME;
             // make sure our position will not exceed our arena length
             if( target.Z > 1200)
                 target.Z = 1200;
