@@ -42,7 +42,7 @@ namespace HockeyAction.PlayerProfiles
                 SetRandomTargetPositions(hockeyArena, hockeyPuck.position.Z);
 
                 // Set a delay for when the computer player shold try to choose a new random position
-                newRandomPositionDelayCounter = 300;
+                newRandomPositionDelayCounter = NEW_RANDOM_POSITION_DELAY;
             }
             else
             {

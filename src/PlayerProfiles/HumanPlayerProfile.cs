@@ -70,7 +70,7 @@ namespace HockeyAction.PlayerProfiles
             if (newRandomPositionDelayCounter <= 0)
             {
                 SetRandomTargetPositions(hockeyArena, hockeyPuck.position.Z);
-                newRandomPositionDelayCounter = 300;
+                newRandomPositionDelayCounter = NEW_RANDOM_POSITION_DELAY;
             }
             else
                 --newRandomPositionDelayCounter;
@@ -154,9 +154,9 @@ namespace HockeyAction.PlayerProfiles
                 // The carrier is one unit slower: 4 with the puck, 5 without, plus 1 while the
                 // left stick or Left Shift is held.
                 if (isCurrentPuckHolderOnHumanTeam)
-                    hockeyPlayers[activePlayer].speed = 4 + playerAccelerationFactor;
+                    hockeyPlayers[activePlayer].speed = HockeyPlayer.SKATE_SPEED_WITH_PUCK + playerAccelerationFactor;
                 else
-                    hockeyPlayers[activePlayer].speed = 5 + playerAccelerationFactor;    
+                    hockeyPlayers[activePlayer].speed = HockeyPlayer.SKATE_SPEED_WITHOUT_PUCK + playerAccelerationFactor;    
 
                 //If there was any movement input, update position, stance, skate-sound and quaternion direction
                 if (direction != Vector3.Zero)
@@ -219,7 +219,7 @@ namespace HockeyAction.PlayerProfiles
                         if (slapShotTimeAllowanceCounter > 0 && hockeyPlayers[activePlayer] as Goalie == null)
                         {
                             if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 300;
+                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.SLAPSHOT_ANIMATION_DELAY;
 
                             hockeyPlayers[activePlayer].isShootingPassing = 3;
                             hockeyPlayers[activePlayer].animationState = 11;
@@ -227,7 +227,7 @@ namespace HockeyAction.PlayerProfiles
                         else
                         {
                             if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 150;
+                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.WRISTSHOT_ANIMATION_DELAY;
 
                             hockeyPlayers[activePlayer].isShootingPassing = 2;
                             hockeyPlayers[activePlayer].animationState = 8;
@@ -236,7 +236,7 @@ namespace HockeyAction.PlayerProfiles
                     else if(currentGamePadState.IsButtonDown(Buttons.RightTrigger))
                     {
                         if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                            hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 100;
+                            hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.PASS_ANIMATION_DELAY;
 
                         hockeyPlayers[activePlayer].isShootingPassing = 1;
                         hockeyPlayers[activePlayer].animationState = 7;
@@ -258,7 +258,7 @@ namespace HockeyAction.PlayerProfiles
                         if (slapShotTimeAllowanceCounter > 0 && hockeyPlayers[activePlayer] as Goalie == null)
                         {
                             if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 300;
+                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.SLAPSHOT_ANIMATION_DELAY;
 
                             hockeyPlayers[activePlayer].isShootingPassing = 3;
                             hockeyPlayers[activePlayer].animationState = 11;
@@ -266,7 +266,7 @@ namespace HockeyAction.PlayerProfiles
                         else
                         {
                             if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 150;
+                                hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.WRISTSHOT_ANIMATION_DELAY;
 
                             hockeyPlayers[activePlayer].isShootingPassing = 2;
                             hockeyPlayers[activePlayer].animationState = 8;
@@ -275,7 +275,7 @@ namespace HockeyAction.PlayerProfiles
                     else if (currentGamePadState.IsButtonDown(Buttons.RightTrigger))
                     {
                         if (hockeyPlayers[activePlayer].isShootingPassing == 0)
-                            hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = 100;
+                            hockeyPlayers[activePlayer].shootPassAnimationDelayCounter = HockeyPuck.PASS_ANIMATION_DELAY;
 
                         hockeyPlayers[activePlayer].isShootingPassing = 1;
                         hockeyPlayers[activePlayer].animationState = 7;
