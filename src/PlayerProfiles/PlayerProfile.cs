@@ -698,19 +698,19 @@ namespace HockeyAction.PlayerProfiles
                     {
                         if (this.hockeyPlayers[i].currentPosition.X > boxToCheck.Max.X)
                         {
-                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Max.X + 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Max.X + HockeyPlayer.X_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.X < boxToCheck.Min.X)
                         {
-                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Min.X - 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Min.X - HockeyPlayer.X_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.Z > boxToCheck.Max.Z)
                         {
-                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Max.Z + 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Max.Z + HockeyPlayer.Z_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.Z < boxToCheck.Min.Z)
                         {
-                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Min.Z - 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Min.Z - HockeyPlayer.Z_BOUND;
                         }
                     }
                 }
@@ -723,19 +723,19 @@ namespace HockeyAction.PlayerProfiles
                     {
                         if (this.hockeyPlayers[i].currentPosition.X > boxToCheck.Max.X)
                         {
-                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Max.X + 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Max.X + HockeyPlayer.X_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.X < boxToCheck.Min.X)
                         {
-                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Min.X - 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.X = boxToCheck.Min.X - HockeyPlayer.X_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.Z > boxToCheck.Max.Z)
                         {
-                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Max.Z + 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Max.Z + HockeyPlayer.Z_BOUND;
                         }
                         else if (this.hockeyPlayers[i].currentPosition.Z < boxToCheck.Min.Z)
                         {
-                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Min.Z - 10.200001f;
+                            this.hockeyPlayers[i].currentPosition.Z = boxToCheck.Min.Z - HockeyPlayer.Z_BOUND;
                         }
                     }
                 }
@@ -878,7 +878,7 @@ namespace HockeyAction.PlayerProfiles
             bool isTackling = false;
 
             // A bounding sphere radius of 3 is used for the client-side stick test.
-            puckState.UpdateBoundingSphere(3f);
+            puckState.UpdateBoundingSphere(HockeyPuck.RADIUS);
             Ray ray = new Ray(puckState.previousPosition, puckState.direction);
 
             if (hockeyPlayer is Goalie)
