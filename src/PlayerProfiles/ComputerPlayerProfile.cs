@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using HockeyAction.HockeyTeamManagement;
 using HockeyAction.Models.HockeyPucks;
 using HockeyAction.Models.Arenas;
+using HockeyAction.Controllers;
 
 namespace HockeyAction.PlayerProfiles
 {
@@ -110,7 +111,7 @@ namespace HockeyAction.PlayerProfiles
                     // Set animationState to a attempting face off animation
                     // If this animation is set, the real face off animation will then
                     // take place after a delay
-                    hockeyPlayers[4].animationState = 6;
+                    hockeyPlayers[(int)Positions.Center].animationState = 6;
                 }
                 else
                 {

@@ -15,6 +15,7 @@ using HockeyAction.Calculators;
 using HockeyAction.Models.Arenas;
 using HockeyAction.Models.HockeyPlayers;
 using HockeyAction.Models.HockeyPucks;
+using HockeyAction.Controllers;
 
 namespace HockeyAction.PlayerProfiles
 {
@@ -525,7 +526,7 @@ namespace HockeyAction.PlayerProfiles
             if (faceOffAttempt)
             {
                 // Always index 4, whatever activePlayer is.
-                hockeyPlayers[4].animationState = 6;
+                hockeyPlayers[(int)Positions.Center].animationState = 6;
 
                 // Store the input in the player's facing direction for rotation
                 if (direction != Vector3.Zero)
