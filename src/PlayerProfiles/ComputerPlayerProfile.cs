@@ -100,10 +100,10 @@ namespace HockeyAction.PlayerProfiles
             {
                 // This random generator decides if the computer attempt a face off
                 // or if the computer pulls the back for the face off
-                double num = rndGenerator.NextDouble();
+                double attemptRoll = rndGenerator.NextDouble();
 
                 // NextDouble is in [0, 1), so an attempt is chosen about 20% of the time.
-                if(num > 0.8)
+                if(attemptRoll > 0.8)
                 {
                     // hockeyPlayers needs at least five entries because index 4 is set below.
                     faceOffAttempt = true;

@@ -77,7 +77,7 @@ namespace HockeyAction.PlayerProfiles
                 --newRandomPositionDelayCounter;
 
             // True only when the active player himself holds the puck, not when any teammate does.
-            bool isCurrentPuckHolderOnHumanTeam = hockeyPlayers[activePlayer].
+            bool isActivePlayerPuckHolder = hockeyPlayers[activePlayer].
                 Equals(hockeyPuck.GetTheCurrentPuckHolder());
 
             //Check whether player is attempting to switch player
@@ -86,13 +86,13 @@ namespace HockeyAction.PlayerProfiles
                 (currentKeyboardState.IsKeyDown(Keys.Z) && previousKeyboardState.IsKeyUp(Keys.Z)))
             {
                 //Only switch if puck holder is not human and if he has finished his last player movement
-                if (!isCurrentPuckHolderOnHumanTeam || hockeyPlayers[activePlayer].movementDelayCounter > 0)
+                if (!isActivePlayerPuckHolder || hockeyPlayers[activePlayer].movementDelayCounter > 0)
                 {
                     // The press is edge-triggered, so holding the trigger or Z switches only once.
                     // A switch is allowed while the active player does not carry the puck or is
                     // still in his switch delay.
-                    int playerId = GetPlayerClosestToThePuck(activePlayer);
-                    SetActivePlayer((byte)playerId);
+                    int closestPlayer = GetPlayerClosestToThePuck(activePlayer);
+                    SetActivePlayer((byte)closestPlayer);
                 } //if block
 
             }
@@ -154,7 +154,7 @@ namespace HockeyAction.PlayerProfiles
 
                 // The carrier is one unit slower: 4 with the puck, 5 without, plus 1 while the
                 // left stick or Left Shift is held.
-                if (isCurrentPuckHolderOnHumanTeam)
+                if (isActivePlayerPuckHolder)
                     hockeyPlayers[activePlayer].speed = HockeyPlayer.SKATE_SPEED_WITH_PUCK + playerAccelerationFactor;
                 else
                     hockeyPlayers[activePlayer].speed = HockeyPlayer.SKATE_SPEED_WITHOUT_PUCK + playerAccelerationFactor;    
@@ -165,7 +165,7 @@ namespace HockeyAction.PlayerProfiles
                     // The carrier skates in state 4. Otherwise, on the home side, state 5 is used
                     // when facing +Z with the player's Z above the puck's Z minus 20. The away
                     // side mirrors this. Anything else is state 3.
-                    if (isCurrentPuckHolderOnHumanTeam)
+                    if (isActivePlayerPuckHolder)
                     {
                         hockeyPlayers[activePlayer].animationState = 4;
                     } // if block
@@ -193,7 +193,7 @@ namespace HockeyAction.PlayerProfiles
                 {
                     // Without movement only the carrier gets state 2; everyone else keeps state 0
                     // from above.
-                    if (isCurrentPuckHolderOnHumanTeam)
+                    if (isActivePlayerPuckHolder)
                         hockeyPlayers[activePlayer].animationState = 2;
 
                     // Stop sound effect
@@ -205,7 +205,7 @@ namespace HockeyAction.PlayerProfiles
                 if (direction != Vector3.Zero)
                     direction.Normalize();
                 //Handle the shoot and pass input
-                if(isCurrentPuckHolderOnHumanTeam && hockeyPlayers[activePlayer].currentDirection.Z < 0)
+                if(isActivePlayerPuckHolder && hockeyPlayers[activePlayer].currentDirection.Z < 0)
                     if (currentGamePadState.IsButtonDown(Buttons.RightThumbstickDown))
                     {
                         // The windup depends on facing. Facing −Z it is stick down then up; facing
@@ -248,7 +248,7 @@ namespace HockeyAction.PlayerProfiles
                         // delay afresh.
                         hockeyPlayers[activePlayer].isShootingPassing = 0;
                     }
-                else if (isCurrentPuckHolderOnHumanTeam && hockeyPlayers[activePlayer].currentDirection.Z >= 0)
+                else if (isActivePlayerPuckHolder && hockeyPlayers[activePlayer].currentDirection.Z >= 0)
                     if (currentGamePadState.IsButtonDown(Buttons.RightThumbstickUp))
                     {
                         slapShotTimeAllowanceCounter = SLAPSHOT_TIME_ALLOWANCE;
@@ -300,7 +300,7 @@ namespace HockeyAction.PlayerProfiles
                 {
                     // A tackle needs a non-goalie without the puck whose getPuckDelayCounter is
                     // below 1. It also sets that player's shootPassDelayCounter to FACE_OFF_DELAY.
-                    if (!isCurrentPuckHolderOnHumanTeam &&
+                    if (!isActivePlayerPuckHolder &&
                         hockeyPlayers[activePlayer] as Goalie == null &&
                         hockeyPlayers[activePlayer].getPuckDelayCounter < 1)
                     {
