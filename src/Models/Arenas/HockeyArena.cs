@@ -118,58 +118,58 @@ namespace HockeyAction.Models.Arenas {
 			// 709, 743, 774, 810, 838 and 856. Each segment starts at the previous segment's end
 			// value. For example, in corner 1 at z = 790: (790 - 774) / 36 * 37 - 382 = about
 			// -365.6.
-			float zBound = 0f;
+			float xBound = 0f;
 			if (corner == 1)
 			{
 				// Kept when z reaches 856 or more. This lies outside the ±427 side bounds, so any
 				// x check against it fails.
-				zBound = -450f; // insure failure
+				xBound = -450f; // insure failure
 				if (zValue < 642f)
 				{
-					zBound = -427;
+					xBound = -427;
 				}
 				else if (zValue < 671)
 				{
 					// This segment moves from -427 at z = 642 to -426 at z = 671.
-					zBound = (zValue - 642) / 29;
-					zBound *= 1;
-					zBound -= 427;
+					xBound = (zValue - 642) / 29;
+					xBound *= 1;
+					xBound -= 427;
 				}
 				else if (zValue < 709)
 				{
-					zBound = (zValue - 671) / 38;
-					zBound *= 9;
-					zBound -= 426;
+					xBound = (zValue - 671) / 38;
+					xBound *= 9;
+					xBound -= 426;
 				}
 				else if (zValue < 743)
 				{
-					zBound = (zValue - 709) / 34;
-					zBound *= 15;
-					zBound -= 417;
+					xBound = (zValue - 709) / 34;
+					xBound *= 15;
+					xBound -= 417;
 				}
 				else if (zValue < 774)
 				{
-					zBound = (zValue - 743) / 31;
-					zBound *= 20;
-					zBound -= 402;
+					xBound = (zValue - 743) / 31;
+					xBound *= 20;
+					xBound -= 402;
 				}
 				else if (zValue < 810)
 				{
-					zBound = (zValue - 774) / 36;
-					zBound *= 37;
-					zBound -= 382;
+					xBound = (zValue - 774) / 36;
+					xBound *= 37;
+					xBound -= 382;
 				}
 				else if (zValue < 838)
 				{
-					zBound = (zValue - 810) / 28;
-					zBound *= 43;
-					zBound -= 345;
+					xBound = (zValue - 810) / 28;
+					xBound *= 43;
+					xBound -= 345;
 				}
 				else if (zValue < 856)
 				{
-					zBound = (zValue - 838) / 18;
-					zBound *= 58;
-					zBound -= 302;
+					xBound = (zValue - 838) / 18;
+					xBound *= 58;
+					xBound -= 302;
 				}
 			}
 			else if (corner == 2)
@@ -177,157 +177,157 @@ namespace HockeyAction.Models.Arenas {
 				// Corner 2 mirrors corner 1 across z = 0. Negative offsets with negative
 				// multipliers keep the same x values, so at z = -790 the result is also about
 				// -365.6.
-				zBound = -450f; // insure failure
+				xBound = -450f; // insure failure
 				if (zValue > -642)
 				{
-					zBound = -427;
+					xBound = -427;
 				}
 				else if (zValue > -671)
 				{
-					zBound = (zValue - -642) / 29;
-					zBound *= -1;
-					zBound -= 427;
+					xBound = (zValue - -642) / 29;
+					xBound *= -1;
+					xBound -= 427;
 				}
 				else if (zValue > -709)
 				{
-					zBound = (zValue - -671) / 38;
-					zBound *= -9;
-					zBound -= 426;
+					xBound = (zValue - -671) / 38;
+					xBound *= -9;
+					xBound -= 426;
 				}
 				else if (zValue > -743)
 				{
-					zBound = (zValue - -709) / 34;
-					zBound *= -15;
-					zBound -= 417;
+					xBound = (zValue - -709) / 34;
+					xBound *= -15;
+					xBound -= 417;
 				}
 				else if (zValue > -774)
 				{
-					zBound = (zValue - -743) / 31;
-					zBound *= -20;
-					zBound -= 402;
+					xBound = (zValue - -743) / 31;
+					xBound *= -20;
+					xBound -= 402;
 				}
 				else if (zValue > -810)
 				{
-					zBound = (zValue - -774) / 36;
-					zBound *= -37;
-					zBound -= 382;
+					xBound = (zValue - -774) / 36;
+					xBound *= -37;
+					xBound -= 382;
 				}
 				else if (zValue > -838)
 				{
-					zBound = (zValue - -810) / 28;
-					zBound *= -43;
-					zBound -= 345;
+					xBound = (zValue - -810) / 28;
+					xBound *= -43;
+					xBound -= 345;
 				}
 				else if (zValue > -856)
 				{
-					zBound = (zValue - -838) / 18;
-					zBound *= -58;
-					zBound -= 302;
+					xBound = (zValue - -838) / 18;
+					xBound *= -58;
+					xBound -= 302;
 				}
 			}
 			else if (corner == 3)
 			{
 				// Corners 3 and 4 mirror corners 2 and 1 across x = 0, giving positive x bounds
 				// from 427 down to 302.
-				zBound = 450f; // insure failure
+				xBound = 450f; // insure failure
 				if (zValue > -642)
 				{
-					zBound = 427;
+					xBound = 427;
 				}
 				else if (zValue > -671)
 				{
-					zBound = (zValue - -642) / 29;
-					zBound *= 1;
-					zBound += 427;
+					xBound = (zValue - -642) / 29;
+					xBound *= 1;
+					xBound += 427;
 				}
 				else if (zValue > -709)
 				{
-					zBound = (zValue - -671) / 38;
-					zBound *= 9;
-					zBound += 426;
+					xBound = (zValue - -671) / 38;
+					xBound *= 9;
+					xBound += 426;
 				}
 				else if (zValue > -743)
 				{
-					zBound = (zValue - -709) / 34;
-					zBound *= 15;
-					zBound += 417;
+					xBound = (zValue - -709) / 34;
+					xBound *= 15;
+					xBound += 417;
 				}
 				else if (zValue > -774)
 				{
-					zBound = (zValue - -743) / 31;
-					zBound *= 20;
-					zBound += 402;
+					xBound = (zValue - -743) / 31;
+					xBound *= 20;
+					xBound += 402;
 				}
 				else if (zValue > -810)
 				{
-					zBound = (zValue - -774) / 36;
-					zBound *= 37;
-					zBound += 382;
+					xBound = (zValue - -774) / 36;
+					xBound *= 37;
+					xBound += 382;
 				}
 				else if (zValue > -838)
 				{
-					zBound = (zValue - -810) / 28;
-					zBound *= 43;
-					zBound += 345;
+					xBound = (zValue - -810) / 28;
+					xBound *= 43;
+					xBound += 345;
 				}
 				else if (zValue > -856)
 				{
-					zBound = (zValue - -838) / 18;
-					zBound *= 58;
-					zBound += 302;
+					xBound = (zValue - -838) / 18;
+					xBound *= 58;
+					xBound += 302;
 				}
 			}
 			else if (corner == 4)
 			{
-				zBound = 450f; // insure failure
+				xBound = 450f; // insure failure
 				if (zValue < 642)
 				{
-					zBound = 427;
+					xBound = 427;
 				}
 				else if (zValue < 671)
 				{
-					zBound = (zValue - 642) / 29;
-					zBound *= -1;
-					zBound += 427;
+					xBound = (zValue - 642) / 29;
+					xBound *= -1;
+					xBound += 427;
 				}
 				else if (zValue < 709)
 				{
-					zBound = (zValue - 671) / 38;
-					zBound *= -9;
-					zBound += 426;
+					xBound = (zValue - 671) / 38;
+					xBound *= -9;
+					xBound += 426;
 				}
 				else if (zValue < 743)
 				{
-					zBound = (zValue - 709) / 34;
-					zBound *= -15;
-					zBound += 417;
+					xBound = (zValue - 709) / 34;
+					xBound *= -15;
+					xBound += 417;
 				}
 				else if (zValue < 774)
 				{
-					zBound = (zValue - 743) / 31;
-					zBound *= -20;
-					zBound += 402;
+					xBound = (zValue - 743) / 31;
+					xBound *= -20;
+					xBound += 402;
 				}
 				else if (zValue < 810)
 				{
-					zBound = (zValue - 774) / 36;
-					zBound *= -37;
-					zBound += 382;
+					xBound = (zValue - 774) / 36;
+					xBound *= -37;
+					xBound += 382;
 				}
 				else if (zValue < 838)
 				{
-					zBound = (zValue - 810) / 28;
-					zBound *= -43;
-					zBound += 345;
+					xBound = (zValue - 810) / 28;
+					xBound *= -43;
+					xBound += 345;
 				}
 				else if (zValue < 856)
 				{
-					zBound = (zValue - 838) / 18;
-					zBound *= -58;
-					zBound += 302;
+					xBound = (zValue - 838) / 18;
+					xBound *= -58;
+					xBound += 302;
 				}
 			}
-			return zBound;
+			return xBound;
 		}
 
 		/// <summary>
