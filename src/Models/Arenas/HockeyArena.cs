@@ -12,9 +12,9 @@ namespace HockeyAction.Models.Arenas {
 
 		// Zone lines
 		public float HOME_SIDE_BLUE_LINE = 200f;
-		public float AWAY_SIDE_BLUE_LINE = 0.0f - 200f;
+		public float AWAY_SIDE_BLUE_LINE = -200f;
 		public float HOME_SIDE_ICING_LINE = 710f;
-		public float AWAY_SIDE_ICING_LINE = 0.0f - 710f;
+		public float AWAY_SIDE_ICING_LINE = -710f;
 
 		// Arena properties
 		Model arena;
