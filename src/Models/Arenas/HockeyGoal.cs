@@ -51,7 +51,6 @@ namespace HockeyAction.Models.Arenas
 
             Vector3 min;
             Vector3 max;
-            Vector3 normal;
 
             #region Goal movement area creation, bounding box for the goal
 
@@ -62,7 +61,7 @@ namespace HockeyAction.Models.Arenas
 
                 // The forward vector points down and the up vector points along +Z, which orients
                 // the mesh toward its end of the rink before it is scaled.
-                world = Matrix.CreateScale(SCALE) * Matrix.CreateWorld(position, new Vector3(0.0f, 1.0f * -1.0f, 0.0f), new Vector3(0.0f, 0.0f, 1.0f));
+                world = Matrix.CreateScale(SCALE) * Matrix.CreateWorld(position, new Vector3(0.0f, -1.0f, 0.0f), new Vector3(0.0f, 0.0f, 1.0f));
 
                 // Create the bounding box for the goal frame.
                 min = new Vector3(position.X - (4.5f * SCALE), 0.0f, position.Z - (2.21f * SCALE));
@@ -83,10 +82,8 @@ namespace HockeyAction.Models.Arenas
 
                 goalBox = new BoundingBox(min, max);
 
-                normal = new Vector3(0.0f, 0.0f, 650.0f);
-
                 // Create the bounding box for when a shot is on the goal
-                min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f); ;
+                min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f);
 
                 max = new Vector3(position.X + 100.0f, position.Y + (2.432f * SCALE), position.Z + 100.0f);
 
@@ -97,7 +94,7 @@ namespace HockeyAction.Models.Arenas
                 position = new Vector3(0.0f, 0.0f, -710.0f);
 
                 // The up vector is -Z here, which mirrors the home goal's orientation.
-                world = Matrix.CreateScale(SCALE) * Matrix.CreateWorld(position, new Vector3(0.0f, 1.0f*-1.0f, 0.0f), new Vector3(0.0f, 0.0f, -1.0f));
+                world = Matrix.CreateScale(SCALE) * Matrix.CreateWorld(position, new Vector3(0.0f, -1.0f, 0.0f), new Vector3(0.0f, 0.0f, -1.0f));
 
                 // Create the bounding box for the goal frame.
                 min = new Vector3(position.X - (4.5f * SCALE), 0.0f, position.Z - (2.21f * SCALE));
@@ -114,10 +111,8 @@ namespace HockeyAction.Models.Arenas
 
                 goalBox = new BoundingBox(min, max);
 
-                normal = new Vector3(0.0f, 0.0f, -650.0f);
-
                 // Create the bounding box for when a shot is on the goal
-                min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f); ;
+                min = new Vector3(position.X - 100.0f, position.Y * SCALE, position.Z - 100.0f);
 
                 max = new Vector3(position.X + 100.0f, position.Y + (2.432f * SCALE), position.Z + 100.0f);
 
