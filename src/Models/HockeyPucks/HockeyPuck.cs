@@ -391,7 +391,7 @@ namespace HockeyAction.Models.HockeyPucks
         public bool IsTheCurrentPuckholderOnTeam(PlayerProfile myTeam)
         {
             bool isCurrentPuckholderOnTheMyTeam = false;
-            for (int i = 0, iLenght = myTeam.hockeyPlayers.Length; i < iLenght; i++)
+            for (int i = 0, length = myTeam.hockeyPlayers.Length; i < length; i++)
             {
                 if (myTeam.hockeyPlayers[i].Equals(GetTheCurrentPuckHolder()))
                     isCurrentPuckholderOnTheMyTeam = true;
@@ -837,13 +837,13 @@ namespace HockeyAction.Models.HockeyPucks
             bool[] collideWithGoal = new bool[3] { false, false, false };
 
             //How many iterations should the for loop go? (The puck's speed)
-            int iterations = (int)Math.Ceiling((double)speed);
+            int iterations = (int)Math.Ceiling(speed);
 
             //exam the path of the puck from where it was before the puck moved in the Update method.
             for (int i = 0; i <= iterations; i++)
             {
                 //Simulate the puck's path
-                Vector3 future = previousPosition + (direction * (float)i);
+                Vector3 future = previousPosition + (direction * i);
 
                 //Puck hits the frame
                 if (hockeyGoal.frameBox.Contains(future) == ContainmentType.Contains)
@@ -909,13 +909,13 @@ namespace HockeyAction.Models.HockeyPucks
             bool[] collideWithGoal = new bool[3] { false, false, false };
 
             //How many iterations should the for loop go? (The puck's speed)
-            int iterations = (int)Math.Ceiling((double)puckState.speed);
+            int iterations = (int)Math.Ceiling(puckState.speed);
 
             //exam the path of the puck from where it was before the puck moved in the Update method.
             for (int i = 0; i <= iterations; i++)
             {
                 //Simulate the puck's path
-                Vector3 future = puckState.previousPosition + (puckState.direction * (float)i);
+                Vector3 future = puckState.previousPosition + (puckState.direction * i);
 
                 //Puck hits the frame
                 if (hockeyGoal.frameBox.Contains(future) == ContainmentType.Contains)
@@ -997,7 +997,7 @@ namespace HockeyAction.Models.HockeyPucks
 
 
             //Rotate the puck on it's side
-            Matrix hockeyPuckRotation = Matrix.CreateScale(3.0f) * defaultRotation * randomRotation * Matrix.CreateTranslation(position + new Vector3(0.0f, 1.0f, 0.0f));
+            Matrix hockeyPuckRotation = Matrix.CreateScale(SCALE) * defaultRotation * randomRotation * Matrix.CreateTranslation(position + new Vector3(0.0f, 1.0f, 0.0f));
 
             //draw the hockey puck
             Program.graphicsDevice.BlendState = BlendState.Opaque;
