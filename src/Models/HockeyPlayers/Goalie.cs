@@ -28,10 +28,10 @@ namespace HockeyAction.Models.HockeyPlayers
 			: base(puckHolderId)
 		{
 			// Loads and sets the hockey player model.
-			hockeyPlayer = content.Load<Model>("Models/HockeyPlayers/GoalieIdle");
+			model = content.Load<Model>("Models/HockeyPlayers/GoalieIdle");
 
 			// Look up our custom skinning information.
-			skinningData = hockeyPlayer.Tag as SkinnedModelLibrary.SkinningData;
+			skinningData = model.Tag as SkinnedModelLibrary.SkinningData;
 
 			boneTransforms = new Matrix[skinningData.BindPose.Count];
 
@@ -107,10 +107,10 @@ namespace HockeyAction.Models.HockeyPlayers
 
 			if (targetDirection != Vector3.Zero)
 			{
-				Single directionStrength = Vector3.Distance(currentDirection, targetDirection);
+				Single distance = Vector3.Distance(currentDirection, targetDirection);
 				// Turns about 0.03 per call. A zero gap divides to infinity, which the clamp turns
 				// into 1.
-				Single lerpValue = MathHelper.Clamp(0.03f / directionStrength, 0, 1);
+				Single lerpValue = MathHelper.Clamp(0.03f / distance, 0, 1);
 
 				targetDirection.Z = MathHelper.Lerp(currentDirection.Z, targetDirection.Z, lerpValue);
 				targetDirection.X = MathHelper.Lerp(currentDirection.X, targetDirection.X, lerpValue);
@@ -149,18 +149,18 @@ namespace HockeyAction.Models.HockeyPlayers
 				if (puckAngleDirection != Vector3.Zero) puckAngleDirection.Normalize();
 				else puckAngleDirection = startDirection;
 
-				Single directionStrength = Vector3.Distance(currentDirection, puckAngleDirection);
-				Single lerpValue = MathHelper.Clamp(0.03f / directionStrength, 0, 1);
+				Single distance = Vector3.Distance(currentDirection, puckAngleDirection);
+				Single lerpValue = MathHelper.Clamp(0.03f / distance, 0, 1);
 
 				targetDirection.Z = MathHelper.Lerp(currentDirection.Z, puckAngleDirection.Z, lerpValue);
 				targetDirection.X = MathHelper.Lerp(currentDirection.X, puckAngleDirection.X, lerpValue);
 
 				accumulatedSpeed = 0;
 
-				directionStrength = Vector3.Distance(currentPosition, targetPosition);
+				distance = Vector3.Distance(currentPosition, targetPosition);
 				// Steps about goalieSpeeds[skill] units toward the target per call. When closer
 				// than that, the clamp to 1 lands exactly on it.
-				lerpValue = MathHelper.Clamp(Program.goalieSpeeds[(int)Program.currentSkill] / directionStrength, 0, 1);
+				lerpValue = MathHelper.Clamp(Program.goalieSpeeds[(int)Program.currentSkill] / distance, 0, 1);
 				currentPosition.Z = MathHelper.Lerp(currentPosition.Z, targetPosition.Z, lerpValue);
 				currentPosition.X = MathHelper.Lerp(currentPosition.X, targetPosition.X, lerpValue);
 
@@ -267,14 +267,14 @@ namespace HockeyAction.Models.HockeyPlayers
 		/// </summary>
 		public override Boolean IsGoalieInsideAreaBox(bool playOnHomeSide)
 		{
-			Single goaliePuckDistance = 0;
+			Single faceOffSpotDistance = 0;
 
 			if (playOnHomeSide)
-				goaliePuckDistance = Vector3.Distance(currentPosition, new Vector3(0, 0, 640));
+				faceOffSpotDistance = Vector3.Distance(currentPosition, new Vector3(0, 0, 640));
 			else if (!playOnHomeSide)
-				goaliePuckDistance = Vector3.Distance(currentPosition, new Vector3(0, 0, -640));
+				faceOffSpotDistance = Vector3.Distance(currentPosition, new Vector3(0, 0, -640));
 
-			return goaliePuckDistance < 100;
+			return faceOffSpotDistance < 100;
 		}
 
 	}

@@ -36,7 +36,7 @@ namespace HockeyAction.Models.HockeyPlayers
         public const float SKATE_SPEED_WITHOUT_PUCK = 5.0f;
         public const float SKATE_SPEED_WITH_PUCK = 4.0f;
         public short puckHolderId = 0;
-        protected Model hockeyPlayer;
+        protected Model model;
         protected Matrix hockeyPlayerWorld;
         /// <summary>
         /// The model is authored lying down and facing away. The X turn stands it up and the Y turn
@@ -138,8 +138,8 @@ namespace HockeyAction.Models.HockeyPlayers
         ******************************************************************************************************/
         public virtual void CreateHockeyPlayer(ContentManager content)
         {
-            hockeyPlayer = content.Load<Model>("Models/HockeyPlayers/PlayerIdle");
-            skinningData = hockeyPlayer.Tag as SkinningData;
+            model = content.Load<Model>("Models/HockeyPlayers/PlayerIdle");
+            skinningData = model.Tag as SkinningData;
             // One matrix is needed for each bone in the bind pose. This array is overwritten with
             // the animation's bone transforms on every update.
             boneTransforms = new Matrix[skinningData.BindPose.Count];
@@ -571,9 +571,9 @@ namespace HockeyAction.Models.HockeyPlayers
             {
                 // The cross product with Up gives the axis used to decide the sign of the turn, so
                 // left and right turns get opposite angles.
-                Vector3 direction = -Vector3.Cross(Vector3.Up, targetDirection);
+                Vector3 rightOfTarget = -Vector3.Cross(Vector3.Up, targetDirection);
 
-                angle = Calculation.GetSignedAngleBetween2Vectors(currentDirection, targetDirection, direction);
+                angle = Calculation.GetSignedAngleBetween2Vectors(currentDirection, targetDirection, rightOfTarget);
 
                 //Update current direction
                 currentDirection = targetDirection;
@@ -634,9 +634,9 @@ namespace HockeyAction.Models.HockeyPlayers
             // bounding boxes
             if (animationState > 6 && animationState < 12)
             {
-                Vector3 tempVector = Vector3.Cross(Vector3.Up, currentDirection);
-                tempVector.Normalize();
-                puckPosition = currentPosition + tempVector * 30; // create a perpendicular vector to the direction vector for a correct offset
+                Vector3 sideDirection = Vector3.Cross(Vector3.Up, currentDirection);
+                sideDirection.Normalize();
+                puckPosition = currentPosition + sideDirection * 30; // create a perpendicular vector to the direction vector for a correct offset
                 // The puck point is always placed on the ice at Y 0, whatever the player's height.
                 puckPosition.Y = 0;
             }
@@ -725,9 +725,9 @@ namespace HockeyAction.Models.HockeyPlayers
         {
             // The sphere is centred 64 units above position, with the same 47.6 radius as the big
             // box.
-            Vector3 temp = position;
-            temp.Y += 64f;
-            return new BoundingSphere(temp, RADIUS);
+            Vector3 center = position;
+            center.Y += 64f;
+            return new BoundingSphere(center, RADIUS);
         }
         /******************************************************************************************************
         * The function is going to return the movement box area of the player. The function is going to check
@@ -755,7 +755,7 @@ namespace HockeyAction.Models.HockeyPlayers
             // get the associated matrices
             Matrix[] boneTransforms = animationPlayer.GetSkinTransforms();
 
-            foreach (ModelMesh mesh in hockeyPlayer.Meshes)
+            foreach (ModelMesh mesh in model.Meshes)
             {               
                 // Every effect in the model must be a SkinnedEffect; otherwise the foreach cast
                 // throws.
@@ -794,7 +794,7 @@ namespace HockeyAction.Models.HockeyPlayers
             // get the associated matrices
             Matrix[] boneTransforms = animationPlayer.GetSkinTransforms();
 
-            foreach (ModelMesh mesh in hockeyPlayer.Meshes)
+            foreach (ModelMesh mesh in model.Meshes)
             {
                 foreach (SkinnedEffect effect in mesh.Effects)
                 {

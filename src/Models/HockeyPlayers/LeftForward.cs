@@ -79,9 +79,9 @@ namespace HockeyAction.Models.HockeyPlayers
 
             Vector3 maximum = new Vector3(normalPoint.X + 100.0f, 20.0f, normalPoint.Z + 50.0f);
 
-            BoundingBox m_boundingBox = new BoundingBox(minimum, maximum);
+            BoundingBox movementAreaBox = new BoundingBox(minimum, maximum);
 
-            return m_boundingBox;
+            return movementAreaBox;
 
             #endregion
         }
