@@ -74,7 +74,7 @@ namespace HockeyAction.GameLogicManagers
         {
             List<string> wrappedLines = new List<string>();
 
-            string actual_line = "";
+            string currentLine = "";
 
             for (int i = 0; i < gameEventList.Count; i++)
             {
@@ -82,22 +82,22 @@ namespace HockeyAction.GameLogicManagers
                 for (int j = 0; j < words.Length; j++)
                 {
                     float width = font.MeasureString(words[j]).X;
-                    float size = font.MeasureString(actual_line).X + width;
+                    float size = font.MeasureString(currentLine).X + width;
                     // The measured width includes the trailing space already added to the line,
                     // and a line must stay strictly under lineWidth.
                     if (size < lineWidth)
                     {
-                        actual_line = actual_line + words[j] + " ";
+                        currentLine = currentLine + words[j] + " ";
                     }
                     else
                     {
-                        wrappedLines.Add(actual_line);
-                        actual_line = string.Empty;
-                        actual_line = actual_line + words[j] + " ";
+                        wrappedLines.Add(currentLine);
+                        currentLine = string.Empty;
+                        currentLine = currentLine + words[j] + " ";
                     }
                 }
-                wrappedLines.Add(actual_line);
-                actual_line = string.Empty;
+                wrappedLines.Add(currentLine);
+                currentLine = string.Empty;
             }
 
             return wrappedLines;
@@ -122,7 +122,7 @@ namespace HockeyAction.GameLogicManagers
 
         public string GetGameEventInformation(byte messageTimeOrder)
         {
-            string staticRetMessage = string.Empty;
+            string eventText = string.Empty;
             // Example: 125400 ms gives 2 minutes and (125400 - 120000) / 1000 = 5 seconds, shown
             // as "2:05".
             int timeMinutes = time / 60000;
@@ -131,14 +131,14 @@ namespace HockeyAction.GameLogicManagers
 
             // Any value other than 0, 1 or 2 returns an empty string.
             if (messageTimeOrder == 0)
-                staticRetMessage = message + " - " + displayString;
+                eventText = message + " - " + displayString;
 
             else if (messageTimeOrder == 1)
-                staticRetMessage = displayString + " - " + message;
+                eventText = displayString + " - " + message;
             else if (messageTimeOrder == 2)
-                staticRetMessage = periodNumber + " - " + displayString + " - " + message;
+                eventText = periodNumber + " - " + displayString + " - " + message;
 
-            return staticRetMessage;
+            return eventText;
         }        
     }
 }
