@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework.Graphics;
 using HockeyAction.Cameras;
 using HockeyAction.PlayerProfiles;
 using HockeyAction.Screens.GameScreens;
+using HockeyAction.Screens.LobbyScreens;
 using HockeyAction.ScreenManagement;
 using HockeyAction.Models.Arenas;
 using HockeyAction.Networking;
@@ -74,9 +75,9 @@ namespace HockeyAction.GameLogic
             // side, and whether the gamer is host decides which one is serverPlayer.
             foreach (NetworkGamer networkGamer in networkSession.AllGamers)
             {
-                HockeyAction.Screens.LobbyScreens.LobbyPlayerSettings gamerSettings = networkGamer.Tag as HockeyAction.Screens.LobbyScreens.LobbyPlayerSettings;
+                LobbyPlayerSettings gamerSettings = networkGamer.Tag as LobbyPlayerSettings;
 
-                if (gamerSettings.homeAwayTeam == 0)
+                if (gamerSettings.homeAwayTeam == Team.Home)
                 {
                     networkGamer.Tag = new HumanPlayerProfile(networkGamer.Id, networkGamer.Gamertag, 
                         true, gamerSettings.hockeyTeam, 
@@ -92,7 +93,7 @@ namespace HockeyAction.GameLogic
                         this.clientPlayer = homeTeam;
                     }
                 }
-                else if (gamerSettings.homeAwayTeam == 2)
+                else if (gamerSettings.homeAwayTeam == Team.Away)
                 {
                     networkGamer.Tag = new HumanPlayerProfile(networkGamer.Id, networkGamer.Gamertag,
                         false, gamerSettings.hockeyTeam,

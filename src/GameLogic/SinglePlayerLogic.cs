@@ -48,7 +48,7 @@ namespace HockeyAction.GameLogic
                 computerPlayersTeam = lobbyPlayerSettings.computerTeam;
 
                 //Check that the player has chosen a team to control
-                if (lobbyPlayerSettings.homeAwayTeam == 0)
+                if (lobbyPlayerSettings.homeAwayTeam == Team.Home)
                 {
                     // Only homeAwayTeam values 0 and 2 create a human profile; any other value
                     // leaves the Tag as lobby settings, and humanPlayer then becomes null.
@@ -64,7 +64,7 @@ namespace HockeyAction.GameLogic
                     humanWhenComputerIsAway = false;
                 }
                 //Check that the player has chosen a team to control
-                else if (lobbyPlayerSettings.homeAwayTeam == 2)
+                else if (lobbyPlayerSettings.homeAwayTeam == Team.Away)
                 {
                     showHomeTeamJersey = lobbyPlayerSettings.computerHomeTeamJersey;
 
