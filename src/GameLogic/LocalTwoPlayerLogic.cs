@@ -35,13 +35,13 @@ namespace HockeyAction.GameLogic
                 if (lps.homeAwayTeam == Team.Home)
                 {
                     // The third argument is true only for the home side.
-                    localGamer.Tag = new HumanPlayerProfile(localGamer.Id, localGamer.Gamertag, true, Program.teamManager.hockeyTeams[(int)lps.selectedTeam], lps.homeTeamJersey, content);
+                    localGamer.Tag = new HumanPlayerProfile(localGamer.Id, localGamer.Gamertag, true, Program.teamManager.hockeyTeams[lps.selectedTeam], lps.homeTeamJersey, content);
                     homeTeam = localGamer.Tag as HumanPlayerProfile;
                 }
 
                 else if (lps.homeAwayTeam == Team.Away)
                 {
-                    localGamer.Tag = new HumanPlayerProfile(localGamer.Id, localGamer.Gamertag, false, Program.teamManager.hockeyTeams[(int)lps.selectedTeam], lps.homeTeamJersey, content);
+                    localGamer.Tag = new HumanPlayerProfile(localGamer.Id, localGamer.Gamertag, false, Program.teamManager.hockeyTeams[lps.selectedTeam], lps.homeTeamJersey, content);
                     awayTeam = localGamer.Tag as HumanPlayerProfile;
                 }
             }
@@ -152,10 +152,10 @@ namespace HockeyAction.GameLogic
                     {
                         // Both centres get the same delays whichever side wins, so neither can
                         // grab or tackle straight away.
-                        homeTeam.hockeyPlayers[(int)homeTeam.activePlayer].getPuckDelayCounter = 500;
-                        homeTeam.hockeyPlayers[(int)homeTeam.activePlayer].tacklingDelayCounter = 300;
-                        awayTeam.hockeyPlayers[(int)awayTeam.activePlayer].getPuckDelayCounter = 500;
-                        awayTeam.hockeyPlayers[(int)awayTeam.activePlayer].tacklingDelayCounter = 300;
+                        homeTeam.hockeyPlayers[homeTeam.activePlayer].getPuckDelayCounter = 500;
+                        homeTeam.hockeyPlayers[homeTeam.activePlayer].tacklingDelayCounter = 300;
+                        awayTeam.hockeyPlayers[awayTeam.activePlayer].getPuckDelayCounter = 500;
+                        awayTeam.hockeyPlayers[awayTeam.activePlayer].tacklingDelayCounter = 300;
 
                         //Sets the puck forward or auto aims the puck to a specific player, Also set this player to be the puck receiver.
                         short passReceiver = homeTeam.GetPassReceiver(homeTeam.activePlayer, homeTeam.faceOffDirection);
@@ -167,7 +167,7 @@ namespace HockeyAction.GameLogic
                             hockeyPuck.AddPass(homeTeam.faceOffDirection, homeTeam.playOnHomeSide);
 
                         //Add player to puck holder.
-                        hockeyPuck.AddPlayerAsPuckHolder((byte)homeTeam.hockeyPlayers[(int)homeTeam.activePlayer].playerInformationIndex, homeTeam.isHomeTeam);
+                        hockeyPuck.AddPlayerAsPuckHolder((byte)homeTeam.hockeyPlayers[homeTeam.activePlayer].playerInformationIndex, homeTeam.isHomeTeam);
 
                         homeTeam.faceOffsWon++;
 
@@ -176,10 +176,10 @@ namespace HockeyAction.GameLogic
 
                     else if (awayTeam.faceOffAttempt && awayTeam.faceOffDelayCounter < 0)
                     {
-                        homeTeam.hockeyPlayers[(int)homeTeam.activePlayer].getPuckDelayCounter = 500;
-                        homeTeam.hockeyPlayers[(int)homeTeam.activePlayer].tacklingDelayCounter = 300;
-                        awayTeam.hockeyPlayers[(int)awayTeam.activePlayer].getPuckDelayCounter = 500;
-                        awayTeam.hockeyPlayers[(int)awayTeam.activePlayer].tacklingDelayCounter = 300;
+                        homeTeam.hockeyPlayers[homeTeam.activePlayer].getPuckDelayCounter = 500;
+                        homeTeam.hockeyPlayers[homeTeam.activePlayer].tacklingDelayCounter = 300;
+                        awayTeam.hockeyPlayers[awayTeam.activePlayer].getPuckDelayCounter = 500;
+                        awayTeam.hockeyPlayers[awayTeam.activePlayer].tacklingDelayCounter = 300;
 
                         //Sets the puck forward or auto aims the puck to a specific player, Also set this player to be the puck receiver.
                         short passReceiver = awayTeam.GetPassReceiver(awayTeam.activePlayer, awayTeam.faceOffDirection);
@@ -195,7 +195,7 @@ namespace HockeyAction.GameLogic
                             hockeyPuck.AddPass(awayTeam.faceOffDirection, awayTeam.playOnHomeSide);
 
                         //Add player to puck holder.
-                        hockeyPuck.AddPlayerAsPuckHolder((byte)awayTeam.hockeyPlayers[(int)awayTeam.activePlayer].playerInformationIndex, awayTeam.isHomeTeam);
+                        hockeyPuck.AddPlayerAsPuckHolder((byte)awayTeam.hockeyPlayers[awayTeam.activePlayer].playerInformationIndex, awayTeam.isHomeTeam);
 
                         awayTeam.faceOffsWon++;
                         faceOff = false;

@@ -388,7 +388,7 @@ namespace HockeyAction.GameLogic
             {
                 for (int index = 0; index < otherTeam.hockeyPlayers.Length; index++)
                 {
-                    HockeyPlayer player = otherTeam.hockeyPlayers[index] as HockeyPlayer;
+                    HockeyPlayer player = otherTeam.hockeyPlayers[index];
 
                     // Players in animation state 13 are not moved by prediction.
                     if (player.animationState == 13)
@@ -507,7 +507,7 @@ namespace HockeyAction.GameLogic
                                 if (Vector3.Distance(player.networkPosition, dest) < 60.0f)
                                 {
                                     float distance = Vector3.Distance(player.networkPosition, dest);
-                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[(int)Program.currentSkill] / distance, 0.0f, 1.0f);
+                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[Program.currentSkill] / distance, 0.0f, 1.0f);
 
                                     player.networkPosition.Z = MathHelper.Lerp(player.networkPosition.Z, dest.Z, speedFactor);
                                     player.networkPosition.X = MathHelper.Lerp(player.networkPosition.X, dest.X, speedFactor);
@@ -569,7 +569,7 @@ namespace HockeyAction.GameLogic
                                 if (Vector3.Distance(player.networkPosition, dest) < 60.0f)
                                 {
                                     float distance = Vector3.Distance(player.networkPosition, dest);
-                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[(int)Program.currentSkill] / distance, 0.0f, 1.0f);
+                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[Program.currentSkill] / distance, 0.0f, 1.0f);
 
                                     player.networkPosition.Z = MathHelper.Lerp(player.networkPosition.Z, dest.Z, speedFactor);
                                     player.networkPosition.X = MathHelper.Lerp(player.networkPosition.X, dest.X, speedFactor);
@@ -582,7 +582,7 @@ namespace HockeyAction.GameLogic
                                 if (Vector3.Distance(player.localPosition, dest) < 60.0f)
                                 {
                                     float distance = Vector3.Distance(player.localPosition, dest);
-                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[(int)Program.currentSkill] / distance, 0.0f, 1.0f);
+                                    float speedFactor = MathHelper.Clamp(Program.goalieSpeeds[Program.currentSkill] / distance, 0.0f, 1.0f);
 
                                     player.localPosition.Z = MathHelper.Lerp(player.localPosition.Z, dest.Z, speedFactor);
                                     player.localPosition.X = MathHelper.Lerp(player.localPosition.X, dest.X, speedFactor);
@@ -635,10 +635,10 @@ namespace HockeyAction.GameLogic
                     // The winner's and the loser's centres both get a 500 ms pickup delay and a
                     // 300 ms tackle delay, and the loser's whole team is then given its pickup
                     // delay.
-                    serverPlayer.hockeyPlayers[(int)serverPlayer.activePlayer].getPuckDelayCounter = 500;
-                    serverPlayer.hockeyPlayers[(int)serverPlayer.activePlayer].tacklingDelayCounter = 300;
-                    clientPlayer.hockeyPlayers[(int)clientPlayer.activePlayer].getPuckDelayCounter = 500;
-                    clientPlayer.hockeyPlayers[(int)clientPlayer.activePlayer].tacklingDelayCounter = 300;
+                    serverPlayer.hockeyPlayers[serverPlayer.activePlayer].getPuckDelayCounter = 500;
+                    serverPlayer.hockeyPlayers[serverPlayer.activePlayer].tacklingDelayCounter = 300;
+                    clientPlayer.hockeyPlayers[clientPlayer.activePlayer].getPuckDelayCounter = 500;
+                    clientPlayer.hockeyPlayers[clientPlayer.activePlayer].tacklingDelayCounter = 300;
 
                     SendSoundInformation(1);
 
@@ -667,7 +667,7 @@ namespace HockeyAction.GameLogic
                     // The centre who won is recorded as the puck holder, and it uses
                     // playerInformationIndex, not the array slot.
                     GamePlayLogic.hockeyPuck.AddPlayerAsPuckHolder(
-                        (byte)serverPlayer.hockeyPlayers[(int)serverPlayer.activePlayer].playerInformationIndex, serverPlayer.isHomeTeam);
+                        (byte)serverPlayer.hockeyPlayers[serverPlayer.activePlayer].playerInformationIndex, serverPlayer.isHomeTeam);
 
                     serverPlayer.faceOffsWon++;
                     clientPlayer.SetGetPuckDelayForAllPlayers();
@@ -675,10 +675,10 @@ namespace HockeyAction.GameLogic
                 }
                 else if (clientPlayer.faceOffAttempt == true && clientPlayer.faceOffDelayCounter < 0)
                 {
-                    serverPlayer.hockeyPlayers[(int)serverPlayer.activePlayer].getPuckDelayCounter = 500;
-                    serverPlayer.hockeyPlayers[(int)serverPlayer.activePlayer].tacklingDelayCounter = 300;
-                    clientPlayer.hockeyPlayers[(int)clientPlayer.activePlayer].getPuckDelayCounter = 500;
-                    clientPlayer.hockeyPlayers[(int)clientPlayer.activePlayer].tacklingDelayCounter = 300;
+                    serverPlayer.hockeyPlayers[serverPlayer.activePlayer].getPuckDelayCounter = 500;
+                    serverPlayer.hockeyPlayers[serverPlayer.activePlayer].tacklingDelayCounter = 300;
+                    clientPlayer.hockeyPlayers[clientPlayer.activePlayer].getPuckDelayCounter = 500;
+                    clientPlayer.hockeyPlayers[clientPlayer.activePlayer].tacklingDelayCounter = 300;
 
                     SendSoundInformation(1);
 
@@ -700,7 +700,7 @@ namespace HockeyAction.GameLogic
                     }
 
                     GamePlayLogic.hockeyPuck.AddPlayerAsPuckHolder(
-                        (byte)clientPlayer.hockeyPlayers[(int)clientPlayer.activePlayer].playerInformationIndex, clientPlayer.isHomeTeam);
+                        (byte)clientPlayer.hockeyPlayers[clientPlayer.activePlayer].playerInformationIndex, clientPlayer.isHomeTeam);
 
                     clientPlayer.faceOffsWon++;
                     serverPlayer.SetGetPuckDelayForAllPlayers();
@@ -1592,10 +1592,10 @@ namespace HockeyAction.GameLogic
                     // A shot or pass counts only when the sender's active player holds the puck,
                     // an action is requested (1 = pass, 2 = wrist shot, 3 = slap shot), and the
                     // 500 ms cooldown has expired.
-                    if (profile.hockeyPlayers[(int)profile.activePlayer].Equals(GamePlayLogic.hockeyPuck.GetTheCurrentPuckHolder())
+                    if (profile.hockeyPlayers[profile.activePlayer].Equals(GamePlayLogic.hockeyPuck.GetTheCurrentPuckHolder())
                         && profile.isShootingPassing != 0 && profile.shootPassDelayCounter <= 0)
                     {
-                        profile.hockeyPlayers[(int)profile.activePlayer].getPuckDelayCounter = 500;
+                        profile.hockeyPlayers[profile.activePlayer].getPuckDelayCounter = 500;
                         GamePlayLogic.hockeyPuck.RemoveTheCurrentPuckHolder();
 
                         profile.shootPassDelayCounter = 500;
