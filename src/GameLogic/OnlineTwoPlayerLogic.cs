@@ -348,18 +348,18 @@ namespace HockeyAction.GameLogic
             // prediction steps and real ones.
             for (int index = 0; index < homeTeam.hockeyPlayers.Length; index++)
             {
-                bool collision = homeTeam.CheckIfPuckCollidesWithPlayerOnClient(homeTeam.hockeyPlayers[index],
+                homeTeam.CheckIfPuckCollidesWithPlayerOnClient(homeTeam.hockeyPlayers[index],
                     GamePlayLogic.hockeyPuck, puckState);
             }
 
             for (int index = 0; index < awayTeam.hockeyPlayers.Length; index++)
             {
-                bool collision = awayTeam.CheckIfPuckCollidesWithPlayerOnClient(awayTeam.hockeyPlayers[index],
+                awayTeam.CheckIfPuckCollidesWithPlayerOnClient(awayTeam.hockeyPlayers[index],
                     GamePlayLogic.hockeyPuck, puckState);
             }
 
-            bool[] booleanArray = GamePlayLogic.hockeyPuck.CollisionPuckAndGoalOnClient(homeSideGoal, puckState, true);
-            bool[] booleanArray2 = GamePlayLogic.hockeyPuck.CollisionPuckAndGoalOnClient(awaySideGoal, puckState, true);
+            bool[] homeGoalCollision = GamePlayLogic.hockeyPuck.CollisionPuckAndGoalOnClient(homeSideGoal, puckState, true);
+            bool[] awayGoalCollision = GamePlayLogic.hockeyPuck.CollisionPuckAndGoalOnClient(awaySideGoal, puckState, true);
 
             // Board and post sounds play only for the state received from the host, never for the
             // local prediction, so each real hit sounds once.
@@ -367,7 +367,7 @@ namespace HockeyAction.GameLogic
             {
                 if (arenaCollision)
                     Program.soundBank.PlayCue("ShotInBoards");
-                else if (booleanArray[2] || booleanArray2[2])
+                else if (homeGoalCollision[2] || awayGoalCollision[2])
                     Program.soundBank.PlayCue("GoalPostHit");
             }
         }
@@ -1508,13 +1508,13 @@ namespace HockeyAction.GameLogic
                     HumanPlayerProfile profile = sender.Tag as HumanPlayerProfile;
 
                     float senderTime = packetReader.ReadSingle();
-                    byte playerData = packetReader.ReadByte();
+                    byte activePlayerIndex = packetReader.ReadByte();
                     profile.currentGoalie = packetReader.ReadByte();
                     profile.isGoaliePulled = packetReader.ReadBoolean();
 
                     // The active player is switched only to an index that is in range.
-                    if (playerData != clientPlayer.activePlayer && playerData < clientPlayer.hockeyPlayers.Length)
-                        clientPlayer.SetActivePlayer(playerData);
+                    if (activePlayerIndex != clientPlayer.activePlayer && activePlayerIndex < clientPlayer.hockeyPlayers.Length)
+                        clientPlayer.SetActivePlayer(activePlayerIndex);
 
                     for (int index = 0; index < profile.hockeyPlayers.Length; index++)
                     {
@@ -1675,12 +1675,12 @@ namespace HockeyAction.GameLogic
                     HumanPlayerProfile profile = sender.Tag as HumanPlayerProfile;
 
                     float senderTime = packetReader.ReadSingle();
-                    byte playerData = packetReader.ReadByte();
+                    byte activePlayerIndex = packetReader.ReadByte();
                     profile.currentGoalie = packetReader.ReadByte();
                     profile.isGoaliePulled = packetReader.ReadBoolean();
 
-                    if (playerData != serverPlayer.activePlayer && playerData < serverPlayer.hockeyPlayers.Length)
-                        serverPlayer.SetActivePlayer(playerData);
+                    if (activePlayerIndex != serverPlayer.activePlayer && activePlayerIndex < serverPlayer.hockeyPlayers.Length)
+                        serverPlayer.SetActivePlayer(activePlayerIndex);
 
                     for (int index = 0; index < profile.hockeyPlayers.Length; index++)
                     {
