@@ -310,53 +310,53 @@ namespace HockeyAction.GameLogic
             // Static bench players. There are eight home players stepping toward -Z and seven away
             // players stepping toward +Z, spaced 30 units apart. The boxed players sit on the
             // opposite board.
-            Vector3 yPosition = new Vector3(-460.0f, 0, 270.0f);
+            Vector3 playerPosition = new Vector3(-460.0f, 0, 270.0f);
             float rotation = MathHelper.ToRadians(-90.0f);
             for (int j = 0; j < 8; j++)
             {
-                playerToBeDrawn.UpdateStaticPlayer(gameTime, yPosition, rotation);
+                playerToBeDrawn.UpdateStaticPlayer(gameTime, playerPosition, rotation);
                 playerToBeDrawn.DrawStaticPlayer(camera.view,
                     camera.projection, homeTeam.playerTeamJersey);
 
-                yPosition.Z -= 30.0f;
+                playerPosition.Z -= 30.0f;
             }
 
-            yPosition = new Vector3(460.0f, 0, 60.0f);
+            playerPosition = new Vector3(460.0f, 0, 60.0f);
             rotation = MathHelper.ToRadians(90.0f);
             int numberOfPlayers = homeTeam.playersInPenaltyBox.Count;
             // At most six boxed players are drawn on the bench, even if more are counted.
             int numberOfTimesToLoop = numberOfPlayers > 5 ? 6 : numberOfPlayers;
             for (int j = 0; j < numberOfTimesToLoop; j++)
             {
-                playerToBeDrawn.UpdateStaticPlayer(gameTime, yPosition, rotation);
+                playerToBeDrawn.UpdateStaticPlayer(gameTime, playerPosition, rotation);
                 playerToBeDrawn.DrawStaticPlayer(camera.view,
                     camera.projection, homeTeam.playerTeamJersey);
 
-                yPosition.Z += 30.0f;
+                playerPosition.Z += 30.0f;
             }
 
-            yPosition = new Vector3(-460.0f, 0, -240.0f);
+            playerPosition = new Vector3(-460.0f, 0, -240.0f);
             rotation = MathHelper.ToRadians(-90.0f);
             for (int j = 0; j < 7; j++)
             {
-                playerToBeDrawn.UpdateStaticPlayer(gameTime, yPosition, rotation);
+                playerToBeDrawn.UpdateStaticPlayer(gameTime, playerPosition, rotation);
                 playerToBeDrawn.DrawStaticPlayer(camera.view,
                     camera.projection, awayTeam.playerTeamJersey);
 
-                yPosition.Z += 30.0f;
+                playerPosition.Z += 30.0f;
             }
 
-            yPosition = new Vector3(460.0f, 0, -60.0f);
+            playerPosition = new Vector3(460.0f, 0, -60.0f);
             rotation = MathHelper.ToRadians(90.0f);
             numberOfPlayers = awayTeam.playersInPenaltyBox.Count;
             numberOfTimesToLoop = numberOfPlayers > 5 ? 6 : numberOfPlayers;
             for (int j = 0; j < numberOfTimesToLoop; j++)
             {
-                playerToBeDrawn.UpdateStaticPlayer(gameTime, yPosition, rotation);
+                playerToBeDrawn.UpdateStaticPlayer(gameTime, playerPosition, rotation);
                 playerToBeDrawn.DrawStaticPlayer(camera.view,
                     camera.projection, awayTeam.playerTeamJersey);
 
-                yPosition.Z -= 30.0f;
+                playerPosition.Z -= 30.0f;
             }
         }
 

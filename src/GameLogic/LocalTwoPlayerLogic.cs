@@ -63,22 +63,22 @@ namespace HockeyAction.GameLogic
 
                 // The gamer's PlayerIndex selects the same slot in every input state array below,
                 // so each side reads only its own controller and keyboard state.
-                int driverIndex = (int)localGamer.SignedInGamer.PlayerIndex;
+                int playerIndex = (int)localGamer.SignedInGamer.PlayerIndex;
 
-                GamePadState currentGamePadState = Program.inputState.currentGamePadStates[driverIndex];
-                GamePadState previousGamePadState = Program.inputState.previousGamePadStates[driverIndex];
-                KeyboardState currentKeyboardState = Program.inputState.currentKeyboardStates[driverIndex];
-                KeyboardState previousKeyboardState = Program.inputState.previousKeyboardStates[driverIndex];
+                GamePadState currentGamePadState = Program.inputState.currentGamePadStates[playerIndex];
+                GamePadState previousGamePadState = Program.inputState.previousGamePadStates[playerIndex];
+                KeyboardState currentKeyboardState = Program.inputState.currentKeyboardStates[playerIndex];
+                KeyboardState previousKeyboardState = Program.inputState.previousKeyboardStates[playerIndex];
 
                 // Counts as a pause only when the pad was connected before and is not now. A pad
                 // that was never connected does not pause the game.
-                bool gamePadDisconnected = !currentGamePadState.IsConnected && Program.inputState.gamePadWasConnected[driverIndex];
+                bool gamePadDisconnected = !currentGamePadState.IsConnected && Program.inputState.gamePadWasConnected[playerIndex];
 
                 // Start and Escape trigger only on the frame they go down, so holding one opens a
                 // single pause screen.
                 if ((currentGamePadState.IsButtonDown(Buttons.Start) && previousGamePadState.IsButtonUp(Buttons.Start)) || (currentKeyboardState.IsKeyDown(Keys.Escape) && previousKeyboardState.IsKeyUp(Keys.Escape)) || gamePadDisconnected)
                 {
-                    screenManager.AddScreen(new PauseMenuScreen(networkSession, homeTeam, awayTeam, gameEvents, currentPlayerProfile), (PlayerIndex)driverIndex);
+                    screenManager.AddScreen(new PauseMenuScreen(networkSession, homeTeam, awayTeam, gameEvents, currentPlayerProfile), (PlayerIndex)playerIndex);
                     //The return statement is to prevent the game from registering both players pressing the pause buttons.
                     return;
                 }
@@ -86,13 +86,13 @@ namespace HockeyAction.GameLogic
                 //If there is no faceoff running perform normal game control actions
                 if (!faceOff)
                 {
-                    currentPlayerProfile.HandlePlayerInput(driverIndex, hockeyArena, hockeyPuck, faceOffBreak);
+                    currentPlayerProfile.HandlePlayerInput(playerIndex, hockeyArena, hockeyPuck, faceOffBreak);
                 }
 
                 //Perform faceoff actions
                 else
                 {
-                    currentPlayerProfile.HandleFaceOffInput(driverIndex);
+                    currentPlayerProfile.HandleFaceOffInput(playerIndex);
                 }
             }
         }
