@@ -65,13 +65,13 @@ namespace HockeyAction.Screens.GameScreens
             if (content == null)
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
 
-            bool host = false;
+            bool rankedMatch = false;
 
             // This flag is the online logic's rankedMatch, true only in a ranked session; which
             // machine hosts comes from networkSession.IsHost. networkSession is read here without
             // a null check, so a session object is required in every mode.
             if (networkSession.SessionType == NetworkSessionType.Ranked)
-                host = true;
+                rankedMatch = true;
 
             // Check for game mode
             switch(this.gameMode)
@@ -88,7 +88,7 @@ namespace HockeyAction.Screens.GameScreens
 
                 // Check if it's online mode
                 case 2:
-                    this.gameLogic = new OnlineTwoPlayerLogic(this.content, this.networkSession, this.ScreenManager, host);
+                    this.gameLogic = new OnlineTwoPlayerLogic(this.content, this.networkSession, this.ScreenManager, rankedMatch);
                     break;
 
                 // Any unknown mode value falls back to single player logic.
