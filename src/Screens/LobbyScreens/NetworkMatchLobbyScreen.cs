@@ -59,7 +59,7 @@ namespace HockeyAction.Screens.LobbyScreens
         /// </summary>
         public override bool RespondToInput(LocalNetworkGamer gamer, PlayerIndex playerIndex)
         {
-            bool menuCanceled = false;
+            bool hasResponded = false;
             GamePadState gamepadState = Program.inputState.currentGamePadStates[(int)playerIndex];
             GamePadState gamepadStatePrev = Program.inputState.previousGamePadStates[(int)playerIndex];
             KeyboardState keyboardState = Program.inputState.currentKeyboardStates[(int)playerIndex];
@@ -108,22 +108,22 @@ namespace HockeyAction.Screens.LobbyScreens
                 keyboardState.IsKeyDown(Keys.Enter) && keyboardStatePrev.IsKeyUp(Keys.Enter))
             {
                 HandleMenuSelect(gamer);
-                menuCanceled = true;
+                hasResponded = true;
             }
             else if (gamepadState.IsButtonDown(Buttons.B) && gamepadStatePrev.IsButtonUp(Buttons.B) ||
                      keyboardState.IsKeyDown(Keys.Escape) && keyboardStatePrev.IsKeyUp(Keys.Escape))
             {
                 HandleMenuCancel(gamer);
-                 menuCanceled = true;
+                 hasResponded = true;
             }
             else if (gamepadState.IsButtonDown(Buttons.Y) && gamepadStatePrev.IsButtonUp(Buttons.Y) ||
                       keyboardState.IsKeyDown(Keys.Z) && keyboardStatePrev.IsKeyUp(Keys.Z))
             {
                 HandleMenuGameSettings(gamer);
-                menuCanceled = true;
+                hasResponded = true;
             }
             
-            return menuCanceled;
+            return hasResponded;
         }
 
         
@@ -143,7 +143,7 @@ namespace HockeyAction.Screens.LobbyScreens
             //Get the other player and compare their values
             foreach (var gamer2 in networkSession.AllGamers)
             {
-                if (((NetworkGamer)gamer).Id != gamer2.Id)
+                if (gamer.Id != gamer2.Id)
                 {
                     ps2 = gamer2.Tag as LobbyPlayerSettings;
                 }
@@ -187,7 +187,7 @@ namespace HockeyAction.Screens.LobbyScreens
             //Get the other player and compare their values
             foreach (var gamer2 in networkSession.AllGamers)
             {
-                if (((NetworkGamer)gamer).Id != gamer2.Id)
+                if (gamer.Id != gamer2.Id)
                 {
                     ps2 = gamer2.Tag as LobbyPlayerSettings;
                 }
