@@ -150,17 +150,17 @@ namespace HockeyAction.Screens.LobbyScreens
             }
 
 
-            if (ps.homeAwayTeam > 0)
+            if (ps.homeAwayTeam > Team.Home)
             {
                 ps.homeAwayTeam--;
 
-                if (ps2.homeAwayTeam == 0 && ps.homeAwayTeam == ps2.homeAwayTeam)
+                if (ps2.homeAwayTeam == Team.Home && ps.homeAwayTeam == ps2.homeAwayTeam)
                 {
                     ps.homeAwayTeam++;
                 }
                 
 
-                if (ps.homeAwayTeam == 0)
+                if (ps.homeAwayTeam == Team.Home)
                 {
                     //Set Teams in List Screen
                     ps.selectedTeam = (byte)selectedHomeTeam;
@@ -193,16 +193,16 @@ namespace HockeyAction.Screens.LobbyScreens
                 }
             }
 
-            if (ps.homeAwayTeam < 2)
+            if (ps.homeAwayTeam < Team.Away)
             {
                 ps.homeAwayTeam++;
 
-                if (ps2.homeAwayTeam == 2 && ps.homeAwayTeam == ps2.homeAwayTeam)
+                if (ps2.homeAwayTeam == Team.Away && ps.homeAwayTeam == ps2.homeAwayTeam)
                 {
                    ps.homeAwayTeam--;
                 }
 
-                if (ps.homeAwayTeam == 2)
+                if (ps.homeAwayTeam == Team.Away)
                 {
                     //Set Teams in List Screen
                     ps.selectedTeam = (byte)selectedAwayTeam;
@@ -226,7 +226,7 @@ namespace HockeyAction.Screens.LobbyScreens
             if (ps.isReady)
                 return;
 
-            if (ps.homeAwayTeam == 0)
+            if (ps.homeAwayTeam == Team.Home)
             {
                 selectedHomeTeam++;
 
@@ -241,7 +241,7 @@ namespace HockeyAction.Screens.LobbyScreens
                 ps.computerHomeTeamJersey = homeJerseyAwayTeam;
             }
 
-            if(ps.homeAwayTeam == 2)
+            if(ps.homeAwayTeam == Team.Away)
             {
                 selectedAwayTeam++;
 
@@ -271,7 +271,7 @@ namespace HockeyAction.Screens.LobbyScreens
             if (ps.isReady)
                 return;
 
-            if (ps.homeAwayTeam == 0)
+            if (ps.homeAwayTeam == Team.Home)
             {
                 selectedHomeTeam--;
 
@@ -286,7 +286,7 @@ namespace HockeyAction.Screens.LobbyScreens
                 ps.computerHomeTeamJersey = homeJerseyAwayTeam;
             }
 
-            if (ps.homeAwayTeam == 2)
+            if (ps.homeAwayTeam == Team.Away)
             {
                 selectedAwayTeam--;
 
@@ -315,7 +315,7 @@ namespace HockeyAction.Screens.LobbyScreens
                 return;
 
             //Home team
-            if (ps.homeAwayTeam == 0)
+            if (ps.homeAwayTeam == Team.Home)
             {
                 if (homeJerseyHomeTeam == true)
                 {
@@ -331,7 +331,7 @@ namespace HockeyAction.Screens.LobbyScreens
             }
 
             //Away team
-            if (ps.homeAwayTeam == 2)
+            if (ps.homeAwayTeam == Team.Away)
             {
                 if (homeJerseyAwayTeam == true)
                 {
@@ -356,7 +356,7 @@ namespace HockeyAction.Screens.LobbyScreens
             LobbyPlayerSettings ps = gamer.Tag as LobbyPlayerSettings;
 
             //Ready Up
-            if ((ps.homeAwayTeam == 0 || ps.homeAwayTeam == 2) && !ps.isReady)
+            if ((ps.homeAwayTeam == Team.Home || ps.homeAwayTeam == Team.Away) && !ps.isReady)
             {  
                 
                 ps.isReady = true;
@@ -598,13 +598,13 @@ namespace HockeyAction.Screens.LobbyScreens
                         ps.isReady = packetReader.ReadBoolean();
 
                         //Handle Teams and jersey
-                        if (ps.homeAwayTeam == 0)  // Home team
+                        if (ps.homeAwayTeam == Team.Home)  // Home team
                         {
                             selectedHomeTeam = ps.selectedTeam;
                             selectedHomeTeamName = ps.hockeyTeam.teamName;
                             homeJerseyHomeTeam = ps.homeTeamJersey;
                         }
-                        else if (ps.homeAwayTeam == 2)  // Away team
+                        else if (ps.homeAwayTeam == Team.Away)  // Away team
                         {
                             selectedAwayTeam = ps.selectedTeam;
                             selectedAwayTeamName = ps.hockeyTeam.teamName;
