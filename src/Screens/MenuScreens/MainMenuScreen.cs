@@ -50,7 +50,7 @@ namespace HockeyAction.Screens.MenuScreens
 
             // Hook up menu event handlers.
             quickMatchMenuEntry.Selected += QuickMatchMenuEntrySelected;
-            networkMatchMenuEntry.Selected += NetworkMatchtMenuEntrySelected;
+            networkMatchMenuEntry.Selected += NetworkMatchMenuEntrySelected;
             editTeamsMenuEntry.Selected += EditTeamsMenuEntrySelected;
             optionsMenuEntry.Selected += OptionsMenuEntrySelected;
             buyMenuEntry.Selected += ShowMarketPlace;
@@ -207,7 +207,7 @@ namespace HockeyAction.Screens.MenuScreens
         }
 
 
-        void NetworkMatchtMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        void NetworkMatchMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             ScreenManager.AddScreen(new NetworkMatchScreen(), e.PlayerIndex);
         }

@@ -20,7 +20,7 @@ namespace HockeyAction.Screens.MenuScreens
 
         Texture2D splashScreenTextureOne;
         Texture2D splashScreenTextureTwo;
-        bool textureIsChanged = false;
+        bool skateSoundPlayed = false;
         float alphaTransition = 1;
 
         float durationCounter = 0;
@@ -73,11 +73,11 @@ namespace HockeyAction.Screens.MenuScreens
                     ExitScreen();
                 }
 
-                // textureIsChanged makes the cue play only once, on the first update past 3500 ms.
-                if (durationCounter > 3500 && !textureIsChanged)
+                // skateSoundPlayed makes the cue play only once, on the first update past 3500 ms.
+                if (durationCounter > 3500 && !skateSoundPlayed)
                 {
                     Program.soundBank.PlayCue("SkateAndStop");
-                    textureIsChanged = true;
+                    skateSoundPlayed = true;
                 }
             }
             else
