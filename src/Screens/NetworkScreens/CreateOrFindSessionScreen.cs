@@ -99,8 +99,8 @@ namespace HockeyAction.Screens.NetworkScreens
             }
             catch (Exception exception)
             {
-                NetworkErrorScreen checkErrors = new NetworkErrorScreen(exception);
-                ScreenManager.AddScreen(checkErrors, ControllingPlayer);
+                NetworkErrorScreen errorScreen = new NetworkErrorScreen(exception);
+                ScreenManager.AddScreen(errorScreen, ControllingPlayer);
             }
         }
 
@@ -126,8 +126,8 @@ namespace HockeyAction.Screens.NetworkScreens
             }
             catch (Exception exception)
             {
-                NetworkErrorScreen checkErrors = new NetworkErrorScreen(exception);
-                ScreenManager.AddScreen(checkErrors, ControllingPlayer);
+                NetworkErrorScreen errorScreen = new NetworkErrorScreen(exception);
+                ScreenManager.AddScreen(errorScreen, ControllingPlayer);
             }
 
         }
@@ -152,8 +152,8 @@ namespace HockeyAction.Screens.NetworkScreens
             }
             catch (Exception exception)
             {
-                NetworkErrorScreen checkErrors = new NetworkErrorScreen(exception);
-                ScreenManager.AddScreen(checkErrors, ControllingPlayer);
+                NetworkErrorScreen errorScreen = new NetworkErrorScreen(exception);
+                ScreenManager.AddScreen(errorScreen, ControllingPlayer);
             }
         }
 

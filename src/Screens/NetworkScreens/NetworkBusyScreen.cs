@@ -118,7 +118,7 @@ namespace HockeyAction.Screens.NetworkScreens
             spriteBatch.DrawString(font, message, textOrigin, backgroundShade);
 
             // Draw the spinner, rotating it based on the current gameplay time.
-            float Rotation = (float)gameTime.TotalGameTime.TotalSeconds * 3f;
+            float rotation = (float)gameTime.TotalGameTime.TotalSeconds * 3f;
             
             // Places the icon centre horizontally in the box and just above its bottom edge, below
             // the text.
@@ -126,7 +126,7 @@ namespace HockeyAction.Screens.NetworkScreens
                                             textOrigin.Y + textSize.Y - iconSize.Y / 2 - 15);
 
             // Rotating about half the icon size keeps the spinner turning around its own centre.
-            spriteBatch.Draw(rotatingTexture, iconOrigin, null, backgroundShade, Rotation,
+            spriteBatch.Draw(rotatingTexture, iconOrigin, null, backgroundShade, rotation,
                                                       iconSize / 2, 1f, SpriteEffects.None, 0);
 
             spriteBatch.End();
