@@ -188,7 +188,7 @@ namespace HockeyAction.Screens.LobbyScreens
         public override void DrawButtonPanel(SpriteBatch spriteBatch, SpriteFont font)
         {
             // make a control panel
-            float buttonSize = 1;
+            float textScale = 1;
             string readyString = "READY";
             string leaveGameReadyString = "LEAVE GAME/NOT READY";
             string gameSettingsString = "GAME SETTINGS";
@@ -196,9 +196,9 @@ namespace HockeyAction.Screens.LobbyScreens
 
             // Each button sits after the previous label: 32 pixels of icon, 40 of gap, the
             // measured label width and 5 more.
-            float offset_x = 200 + font.MeasureString(readyString).X * buttonSize + 5;
-            float offset_x2 = offset_x + 32 + 40 + font.MeasureString(leaveGameReadyString).X * buttonSize + 5;
-            float offset_x3 = offset_x2 + 32 + 40 + font.MeasureString(gameSettingsString).X * buttonSize + 5;
+            float leaveGameOffset = 200 + font.MeasureString(readyString).X * textScale + 5;
+            float gameSettingsOffset = leaveGameOffset + 32 + 40 + font.MeasureString(leaveGameReadyString).X * textScale + 5;
+            float joinGameOffset = gameSettingsOffset + 32 + 40 + font.MeasureString(gameSettingsString).X * textScale + 5;
 
             // Draw Ready Text
             spriteBatch.Draw(aButtonTexture, new Rectangle(128, 606, 32, 32), Color.White * TransitionAlpha);
@@ -208,23 +208,23 @@ namespace HockeyAction.Screens.LobbyScreens
             spriteBatch.DrawString(font, readyString, new Vector2((128 + 40), (606 + 1)), Color.White * TransitionAlpha);
 
             // Draw Leave Game Text
-            spriteBatch.Draw(bButtonTexture, new Rectangle((int)offset_x, 606, 32, 32), Color.White * TransitionAlpha);
-            spriteBatch.DrawString(font, leaveGameReadyString, new Vector2(offset_x + 41, (606 + 2)), Color.DarkGray * TransitionAlpha);
-            spriteBatch.DrawString(font, leaveGameReadyString, new Vector2(offset_x + 40, (606 + 1)), Color.White * TransitionAlpha);
+            spriteBatch.Draw(bButtonTexture, new Rectangle((int)leaveGameOffset, 606, 32, 32), Color.White * TransitionAlpha);
+            spriteBatch.DrawString(font, leaveGameReadyString, new Vector2(leaveGameOffset + 41, (606 + 2)), Color.DarkGray * TransitionAlpha);
+            spriteBatch.DrawString(font, leaveGameReadyString, new Vector2(leaveGameOffset + 40, (606 + 1)), Color.White * TransitionAlpha);
 
             // The game settings button is drawn only for the host, while the join button keeps its
             // place after it in either case.
             if (networkSession.IsHost == true)
             {
                 // Game Settings
-                spriteBatch.Draw(yButtonTexture, new Rectangle((int)offset_x2, 606, 32, 32), Color.White * TransitionAlpha);
-                spriteBatch.DrawString(font, gameSettingsString, new Vector2(offset_x2 + 41, (606 + 2)), Color.DarkGray * TransitionAlpha);
-                spriteBatch.DrawString(font, gameSettingsString, new Vector2(offset_x2 + 41 - 1, (606 + 1)), Color.White * TransitionAlpha);
+                spriteBatch.Draw(yButtonTexture, new Rectangle((int)gameSettingsOffset, 606, 32, 32), Color.White * TransitionAlpha);
+                spriteBatch.DrawString(font, gameSettingsString, new Vector2(gameSettingsOffset + 41, (606 + 2)), Color.DarkGray * TransitionAlpha);
+                spriteBatch.DrawString(font, gameSettingsString, new Vector2(gameSettingsOffset + 41 - 1, (606 + 1)), Color.White * TransitionAlpha);
             }
 
-            spriteBatch.Draw(xButtonTexture, new Rectangle((int)offset_x3, 606, 32, 32), Color.White * TransitionAlpha);
-            spriteBatch.DrawString(font, joinGameString, new Vector2(offset_x3 + 41, (606 + 2)), Color.DarkGray* TransitionAlpha);
-            spriteBatch.DrawString(font, joinGameString, new Vector2(offset_x3 + 41 - 1, (606 + 1)), Color.White * TransitionAlpha);
+            spriteBatch.Draw(xButtonTexture, new Rectangle((int)joinGameOffset, 606, 32, 32), Color.White * TransitionAlpha);
+            spriteBatch.DrawString(font, joinGameString, new Vector2(joinGameOffset + 41, (606 + 2)), Color.DarkGray* TransitionAlpha);
+            spriteBatch.DrawString(font, joinGameString, new Vector2(joinGameOffset + 41 - 1, (606 + 1)), Color.White * TransitionAlpha);
 
         }
 
