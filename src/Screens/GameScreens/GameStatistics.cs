@@ -341,7 +341,7 @@ namespace HockeyAction.Screens.GameScreens
                     spriteBatch.DrawString(this.font, currentPlayer.firstName + " " + currentPlayer.lastName, new Vector2(510, lineY), textColor);
                     // The position enum value is used directly as an index into the position name
                     // table.
-                    spriteBatch.DrawString(this.font, PlayerInformation.gamePositions[(int)currentPlayer.position], new Vector2(860, lineY), textColor);
+                    spriteBatch.DrawString(this.font, PlayerInformation.gamePositions[currentPlayer.position], new Vector2(860, lineY), textColor);
                     spriteBatch.DrawString(this.font, currentPlayer.goals.ToString(), new Vector2(960, lineY), textColor);
                     spriteBatch.DrawString(this.font, currentPlayer.assists.ToString(), new Vector2(1060, lineY), textColor);
 
@@ -366,7 +366,7 @@ namespace HockeyAction.Screens.GameScreens
 
                     spriteBatch.DrawString(this.font, currentPlayer.number.ToString(), new Vector2(460, lineY), textColor);
                     spriteBatch.DrawString(this.font, currentPlayer.firstName + " " + currentPlayer.lastName, new Vector2(510, lineY), textColor);
-                    spriteBatch.DrawString(this.font, PlayerInformation.gamePositions[(int)currentPlayer.position], new Vector2(860, lineY), textColor);
+                    spriteBatch.DrawString(this.font, PlayerInformation.gamePositions[currentPlayer.position], new Vector2(860, lineY), textColor);
                     spriteBatch.DrawString(this.font, currentPlayer.goals.ToString(), new Vector2(960, lineY), textColor);
                     spriteBatch.DrawString(this.font, currentPlayer.assists.ToString(), new Vector2(1060, lineY), textColor);
 

@@ -79,7 +79,7 @@ namespace HockeyAction.Screens.LobbyScreens
 
             // Values sit in a column at x = 628, with row i at 200 + i * LineSpacing. They line up
             // with the entries only while each entry's height equals this font's LineSpacing.
-            spriteBatch.DrawString(font, Program.goalieSkillString[(int)Program.currentSkill], new Vector2(628, 200), Color.White * TransitionAlpha, 0, padding, 1.0f, SpriteEffects.None, 0);
+            spriteBatch.DrawString(font, Program.goalieSkillString[Program.currentSkill], new Vector2(628, 200), Color.White * TransitionAlpha, 0, padding, 1.0f, SpriteEffects.None, 0);
 
             spriteBatch.DrawString(font, periodLength + ":00", new Vector2(628, 200 + lineSpacing), Color.White * TransitionAlpha, 0, padding, 1.0f, SpriteEffects.None, 0);
 
@@ -98,7 +98,7 @@ namespace HockeyAction.Screens.LobbyScreens
 
             // The length of goalieSkillString defines how many skill levels there are. Stepping
             // past the last one wraps back to 0.
-            if ((int)Program.currentSkill >= Program.goalieSkillString.Length)
+            if (Program.currentSkill >= Program.goalieSkillString.Length)
             {
                 Program.currentSkill = 0;
             }

@@ -265,8 +265,8 @@ namespace HockeyAction.Screens.LobbyScreens
                     // Only index 1 stacks vertically: each gamer seen so far adds 85 pixels, so
                     // the third gamer in the session draws 170 below the slot. yAdjustment counts
                     // every gamer, not just those on this side.
-                    int x = (int)controllerPositions[(int)lobbyData.homeAwayTeam].X;
-                    int y = (int)controllerPositions[(int)lobbyData.homeAwayTeam].Y + yAdjustment * 85; ;
+                    int x = (int)controllerPositions[lobbyData.homeAwayTeam].X;
+                    int y = (int)controllerPositions[lobbyData.homeAwayTeam].Y + yAdjustment * 85; ;
                     spriteBatch.Draw(xboxControllerTexture, new Rectangle(x, y, X_OFFSET / 2, X_OFFSET / 2), gamerColor);
                 }
                 else
@@ -274,8 +274,8 @@ namespace HockeyAction.Screens.LobbyScreens
                     // Any side other than 1 draws at its slot's fixed Y, so several gamers on the
                     // same side overlap. The index must stay within the three controllerPositions
                     // entries or this throws.
-                    int x = (int)controllerPositions[(int)lobbyData.homeAwayTeam].X;
-                    int y = (int)controllerPositions[(int)lobbyData.homeAwayTeam].Y;
+                    int x = (int)controllerPositions[lobbyData.homeAwayTeam].X;
+                    int y = (int)controllerPositions[lobbyData.homeAwayTeam].Y;
                     spriteBatch.Draw(xboxControllerTexture, new Rectangle(x, y, X_OFFSET / 2, X_OFFSET / 2), gamerColor);
 
                     Color shadowColor = Color.Black * TransitionAlpha * 0.6f;

@@ -69,7 +69,7 @@ namespace HockeyAction.Screens.MenuScreens
 
             // The position enum value is used as an index into gamePositions, so every position
             // value needs a matching name.
-            string title = currentPlayer.number.ToString() + " " + currentPlayer.firstName + " " + currentPlayer.lastName + ", " + PlayerInformation.gamePositions[(int)currentPlayer.position];
+            string title = currentPlayer.number.ToString() + " " + currentPlayer.firstName + " " + currentPlayer.lastName + ", " + PlayerInformation.gamePositions[currentPlayer.position];
 
             // Gray copy drawn 2 pixels down and right first to form a drop shadow under the white
             // title.

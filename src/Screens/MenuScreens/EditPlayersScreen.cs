@@ -28,7 +28,7 @@ namespace HockeyAction.Screens.MenuScreens
                 // Entries are added in player order, so entry i is always players[i].
                 // EditPlayerSelected relies on this.
                 HockeyTeamManagement.PlayerInformation playerInfo = Program.teamManager.hockeyTeams[currentTeamIndex].players[i];
-                menuEntries.Add(new MenuEntry(playerInfo.number.ToString() + " " + playerInfo.firstName + " " + playerInfo.lastName + ", " + HockeyTeamManagement.PlayerInformation.gamePositions[(int)playerInfo.position]));
+                menuEntries.Add(new MenuEntry(playerInfo.number.ToString() + " " + playerInfo.firstName + " " + playerInfo.lastName + ", " + HockeyTeamManagement.PlayerInformation.gamePositions[playerInfo.position]));
             }
 
             //Set the event so when selected the next view is loaded
@@ -57,7 +57,7 @@ namespace HockeyAction.Screens.MenuScreens
                 HockeyTeamManagement.PlayerInformation playerInfo = Program.teamManager.hockeyTeams[currentTeamIndex].players[i];
                 // The text is rebuilt on every layout, so edits made on the player screen show up
                 // on return.
-                menuEntries[i].Text = playerInfo.number.ToString() + " " + playerInfo.firstName + " " + playerInfo.lastName + ", " + HockeyTeamManagement.PlayerInformation.gamePositions[(int)playerInfo.position];
+                menuEntries[i].Text = playerInfo.number.ToString() + " " + playerInfo.firstName + " " + playerInfo.lastName + ", " + HockeyTeamManagement.PlayerInformation.gamePositions[playerInfo.position];
                 MenuEntry menuEntry = menuEntries[i];
 
                 menuEntry.Position = position;

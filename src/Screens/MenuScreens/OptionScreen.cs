@@ -64,7 +64,7 @@ namespace HockeyAction.Screens.MenuScreens
             musicOnOffMenuEntry.Text = "MENU MUSIC " + musicState;
             // currentCamera must stay below cameraViews.Length; CameraMenuEntrySelected keeps it
             // there by wrapping.
-            cameraViewMenuEntry.Text = "CAMERA [ " + Program.cameraViews[(int)Program.currentCamera] + " ]";
+            cameraViewMenuEntry.Text = "CAMERA [ " + Program.cameraViews[Program.currentCamera] + " ]";
         }
 
 
