@@ -260,7 +260,7 @@ namespace HockeyAction.Screens.GameScreens
         /// paused or otherwise possibly inactive (e.g. unplugged controller or
         /// lost connection).
         /// </summary>
-        private bool IsActive
+        private new bool IsActive
         {
             get
             {

@@ -266,7 +266,7 @@ namespace HockeyAction.Screens.LobbyScreens
                     // the third gamer in the session draws 170 below the slot. yAdjustment counts
                     // every gamer, not just those on this side.
                     int x = (int)controllerPositions[lobbyData.homeAwayTeam].X;
-                    int y = (int)controllerPositions[lobbyData.homeAwayTeam].Y + yAdjustment * 85; ;
+                    int y = (int)controllerPositions[lobbyData.homeAwayTeam].Y + yAdjustment * 85;
                     spriteBatch.Draw(xboxControllerTexture, new Rectangle(x, y, X_OFFSET / 2, X_OFFSET / 2), gamerColor);
                 }
                 else
